@@ -173,6 +173,10 @@ namespace SnakeBalls
                 {
                     CoutinueClick();
                 }
+                else
+                {
+                    ShowPayRevive();
+                }
             }
         }
 

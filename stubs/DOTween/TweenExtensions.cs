@@ -1,0 +1,53 @@
+// Stand-in for DOTween (DG.Tweening): TweenSettingsExtensions (SetEase, SetLoops, SetDelay, OnComplete) and
+// TweenExtensions (Play, Pause).
+namespace DG.Tweening
+{
+    public static class TweenSettingsExtensions
+    {
+        public static T SetEase<T>(this T t, Ease ease) where T : Tween
+        {
+            t.ease = ease;
+            return t;
+        }
+
+        public static T SetLoops<T>(this T t, int loops) where T : Tween
+        {
+            t.loops = loops;
+            return t;
+        }
+
+        public static T SetLoops<T>(this T t, int loops, LoopType loopType) where T : Tween
+        {
+            t.loops = loops;
+            t.loopType = loopType;
+            return t;
+        }
+
+        public static T SetDelay<T>(this T t, float delay) where T : Tween
+        {
+            t.delay = delay;
+            return t;
+        }
+
+        public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween
+        {
+            t.onComplete = action;
+            return t;
+        }
+    }
+
+    public static class TweenExtensions
+    {
+        public static T Play<T>(this T t) where T : Tween
+        {
+            t.playing = true;
+            return t;
+        }
+
+        public static T Pause<T>(this T t) where T : Tween
+        {
+            t.playing = false;
+            return t;
+        }
+    }
+}
