@@ -43,7 +43,7 @@ public class Function
                 DirectoryInfo diInfo = new DirectoryInfo(d);
                 // The subfolder is emptied first, because Directory.Delete without recursion needs
                 // an empty folder.
-                if (diInfo.GetFiles().Length != 0)
+                if (diInfo.GetFileSystemInfos().Length != 0)
                 {
                     DeleteFolder(diInfo.FullName);
                 }

@@ -61,6 +61,7 @@ namespace SnakeBalls {
         }
 
         private void Start() {
+            StartCoroutine(ChangeCheckAdloc());
             // 检测当前主题是否为圣诞主题
             CheckTheme();
             // Theme art is swapped before the view animates, so the tweens run on the final

@@ -6,13 +6,16 @@
 // strings, UnityEngine.Object references (remapped to the clone when they point inside the tree),
 // arrays and List<T> of those (new containers) and [Serializable] classes (deep copies); delegates and
 // other types are not copied. For the stand-ins' own types every such instance field is copied,
-// whatever its access; engine bookkeeping is marked [NonSerialized]. Awake/OnEnable then run on the
-// clone if it is active.
+// whatever its access; engine bookkeeping is marked [NonSerialized]. A UnityEvent field is copied even
+// when marked [NonSerialized] (Button keeps its onClick so), as Unity serializes the event: the copy
+// holds the persistent calls, their targets remapped, and no runtime listener (a readonly list that
+// the copy's constructor makes anew). Awake/OnEnable then run on the clone if it is active.
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
 using System.Runtime.CompilerServices;
+using UnityEngine.Events;
 
 namespace UnityEngine
 {
@@ -104,7 +107,8 @@ namespace UnityEngine
                 bool standIn = t.Assembly == typeof(Cloner).Assembly;
                 foreach (FieldInfo f in t.GetFields(Declared))
                 {
-                    if ((f.Attributes & NotSerialized) != 0 || f.IsInitOnly || f.IsLiteral)
+                    bool unityEvent = typeof(UnityEvent).IsAssignableFrom(f.FieldType);
+                    if (((f.Attributes & NotSerialized) != 0 && !unityEvent) || f.IsInitOnly || f.IsLiteral)
                         continue;
                     if (!standIn && !f.IsPublic && !f.IsDefined(typeof(SerializeField), true))
                         continue;
@@ -120,7 +124,7 @@ namespace UnityEngine
         {
             if (typeof(Delegate).IsAssignableFrom(t))
                 return false;
-            if (t.IsValueType || t == typeof(string) || typeof(Object).IsAssignableFrom(t))
+            if (t.IsValueType || t == typeof(string) || typeof(Object).IsAssignableFrom(t) || typeof(UnityEvent).IsAssignableFrom(t))
                 return true;
             if (t.IsArray)
                 return t.GetArrayRank() == 1 && Copyable(t.GetElementType());

@@ -28,7 +28,9 @@ namespace BelviNia.EvviTec.Ads
             // Stored before CheckState because CheckState may call Init(mKey) again and needs the
             // keys already in place.
             mKey = key;
-            if (!CheckState()) return;
+            // A first Init runs inside CheckState (its lazy Init); going on here too made each call twice.
+            bool lazy = !hasInit;
+            if (!CheckState() || lazy) return;
             // Set before the native calls so the CheckState call made by each later Show method
             // does not start another Init.
             hasInit = true;
