@@ -17,6 +17,8 @@ internal static class Program
         switch (args.Length > 0 ? args[0] : "")
         {
             case "ads": return Ads(args.Skip(1).ToArray());
+            case "promo": return Promo.Run(args.Skip(1).ToArray());
+            case "files": return Files.Run(args.Skip(1).ToArray());
             default:
                 Console.WriteLine("usage: ads <Adapter> [key...] [-- step...]");
                 return 1;

@@ -245,6 +245,8 @@ public class NiuDanManager : MonoBehaviour
     {
         TJSDKBase.Instance.AnalyzeEvent("CDAN_SPJL_DJ");
         TJSDKBase.Instance.AnalyzeEvent("watch");
+        playCountInOneDay++;
+        CheckLuckyDraw();
     }
 
     private void CheckLuckyDraw()

@@ -53,10 +53,8 @@ namespace SnakeBalls.Tests
                     byte[] answer;
                     lock (answers)
                         answers.TryGetValue(c.Request.Url.AbsolutePath, out answer);
-                    // Answers come a little later, as a real server's do: the code checks isDone only after
-                    // it has made the WWW and logged, and an answer already there would skip its loop.
-                    Thread.Sleep(20);
                     c.Response.StatusCode = answer == null ? 404 : 200;
+                    c.Response.KeepAlive = false;
                     c.Response.OutputStream.Write(answer ?? new byte[0]);
                     c.Response.Close();
                 }
@@ -94,12 +92,11 @@ namespace SnakeBalls.Tests
         // WWW answers come in real time: frames until done (about 10 s at most).
         static void Until(Func<bool> done)
         {
-            for (int i = 0; i < 2000 && !done(); i++)
+            for (int i = 0; i < 10000 && !done(); i++)
             {
                 Runner.Frame();
-                Thread.Sleep(5);
+                Thread.Sleep(1);
             }
-            if (!done()) File.WriteAllLines("/tmp/promo-fail-" + Guid.NewGuid().ToString("N") + ".txt", Runner.Log);
             Assert.True(done());
         }
 

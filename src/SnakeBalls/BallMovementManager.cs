@@ -34,7 +34,7 @@ namespace SnakeBalls
         private float horizontalSmoothTime = 0.05f;
         public bool limitHorizontalSpeed = true;
         [SerializeField]
-        private float horizontalSpeedMax = 25f; // 0.5 units a physics step: no passing through a bar.
+        private float horizontalSpeedMax = 15f; // 0.3 units a physics step, less than the head's radius plus half a bar: no passing through.
 
         // Vertical
         [SerializeField]

@@ -23,6 +23,7 @@ namespace SnakeBalls
 
         [SerializeField]
         private int startBallCount = 5;
+        private int startBallCount_save; // A challenge's start count lasts one load.
 
         public float trailResolution = 0.1f;
         public float spacing = 0.75f;
@@ -179,6 +180,7 @@ namespace SnakeBalls
 
         protected override void OnLoadGame()
         {
+            startBallCount = startBallCount_save;
             LaunchSnake(transform.position);
         }
 
@@ -195,6 +197,7 @@ namespace SnakeBalls
             if (instance == null)
             {
                 instance = this;
+                startBallCount_save = startBallCount;
                 // Only the surviving instance listens for continues. The subscription is removed
                 // again in OnAwakeEnd.
                 ContinueManager.onContinue += OnContinue;

@@ -283,6 +283,7 @@ namespace SnakeBalls
             GameObject go = View("GameView", typeof(GameView));
             GameView view = go.GetComponent<GameView>();
             view.ScoreText = Label(go, "Score");
+            view.ScoreText.text = "0"; // GameView writes it only when the score changes.
             view.coinObj = Ui(go, "Coin");
             Picture(view.coinObj, "CoinImage");
             view.coinText = Label(view.coinObj, "Text");

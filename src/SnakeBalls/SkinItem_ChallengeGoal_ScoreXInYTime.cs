@@ -49,9 +49,15 @@ namespace SnakeBalls
             this.currentScore = ScoreManager.Instance.Score;
         }
 
+        /// <summary>
+        /// A failed goal keeps the score it failed with, though the run goes on until the end.
+        /// </summary>
         private void OnScoreChange()
         {
-            this.currentScore = ScoreManager.Instance.Score;
+            if (!this.Decided)
+            {
+                this.currentScore = ScoreManager.Instance.Score;
+            }
         }
     }
 }

@@ -44,8 +44,13 @@ namespace DG.Tweening
             return t;
         }
 
+        // As in DOTween, a null tween (one never made) is left alone.
         public static T Pause<T>(this T t) where T : Tween
         {
+            if (t == null)
+            {
+                return t;
+            }
             t.playing = false;
             return t;
         }

@@ -78,10 +78,12 @@ internal static class Program
             return;
         }
         string name = target.Substring(dot + 1);
-        Component owner = Components(type).FirstOrDefault();
-        if (owner == null)
+        // A type that is not a component (ZHLocalization): its public static methods.
+        bool isStatic = !typeof(Component).IsAssignableFrom(type);
+        Component owner = isStatic ? null : Components(type).FirstOrDefault();
+        if (owner == null && !isStatic)
             throw new Exception("no active " + type.Name);
-        const BindingFlags flags = BindingFlags.Public | BindingFlags.Instance;
+        BindingFlags flags = BindingFlags.Public | (isStatic ? BindingFlags.Static : BindingFlags.Instance);
         FieldInfo field = type.GetField(name, flags);
         if (field != null)
         {

@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine.WWW (Unity engine): a real HTTP request (GET, or POST with a body) made
 // with HttpClient. Every request goes to the machine named by SNAKEBALLS_HTTP (e.g. 127.0.0.1:8089),
-// keeping the URL's path and query; when it is unset, the request fails at once with "no network"
+// keeping the URL's path and query; when it is unset, the request fails on the next frame with "no network"
 // and nothing leaves the machine. A coroutine that yields a WWW waits until isDone.
 using System;
 using System.Net.Http;
@@ -15,6 +15,8 @@ namespace UnityEngine
         private static readonly HttpClient client = new HttpClient();
 
         private readonly Task<Result> request;
+        // As in Unity, a request is never done in the frame that made it.
+        private readonly int startFrame = Time.frameCount;
         private Texture2D madeTexture;
 
         private class Result
@@ -35,7 +37,7 @@ namespace UnityEngine
 
         public bool isDone
         {
-            get { return request.IsCompleted; }
+            get { return request.IsCompleted && Time.frameCount > startFrame; }
         }
 
         // null while running and on success.
