@@ -75,6 +75,8 @@ namespace SnakeBalls.Tests
         static Block NewBlock(int value, float above)
         {
             Block block = BlockFactory.Instance.CreateBlock();
+            // Not counting up (the spawner sets that per block): a new or pooled one may, and 50 wraps to 1 before the hit.
+            block.GetComponent<BlockValueAnimator>().enabled = false;
             Vector3 head = BallSnake.Instance.MainBall.transform.position;
             block.transform.position = new Vector3(head.x, head.y + above, block.transform.position.z);
             block.StartValue = value;

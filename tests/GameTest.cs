@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using Stubs;
 using UnityEngine;
 using Xunit;
@@ -22,6 +23,9 @@ namespace SnakeBalls.Tests
             DataDir = Path.Combine(Path.GetTempPath(), "snakeballs-test-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(DataDir);
             Environment.SetEnvironmentVariable("SNAKEBALLS_DATA", DataDir);
+            // As in a fresh process, PlayerPrefs hold this folder's values from the start, not the last test's
+            // (a write before Boot(), e.g. ZHLocalization.ManualSetLanguage, would save those here). Boot's own reload.
+            typeof(PlayerPrefs).GetMethod("ResetForBoot", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, null);
             Runner.Echo = false;
         }
 

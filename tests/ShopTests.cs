@@ -306,8 +306,9 @@ namespace SnakeBalls.Tests
 
             Boot();
             Assert.Equal(Color.black, One<BallSnake_BallCounter>().valueTextComponent.color);
-            Assert.Equal(Color.black, One<Bar>().image.color);
-            Assert.Equal(Color.white, One<Block>().valueTextComponent.color);
+            // Bars and blocks are spawned at random: one of each from its factory, as the spawner takes them.
+            Assert.Equal(Color.black, BarFactory.Instance.CreateBar().image.color);
+            Assert.Equal(Color.white, BlockFactory.Instance.CreateBlock().valueTextComponent.color);
             NoErrors();
         }
 

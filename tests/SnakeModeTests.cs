@@ -92,7 +92,13 @@ namespace SnakeBalls.Tests
         [Fact]
         public void RowsAppearAheadAndAreRecycledBehind()
         {
-            StartSnake();
+            // Rows are random and may come out empty: before the first frame, a block in every column and a bar
+            // at every boundary.
+            Runner.Boot(typeof(BallSnake).Assembly);
+            SpawnManager.Instance.blockChance = SpawnManager.Instance.barChance = 1f;
+            Runner.Frame();
+            One<StartView>().StartSnakeButtonClick();
+            Runner.Frame();
             Assert.Contains(BlockManager.Instance.Blocks, b => b.transform.position.y > Head.y + 10f);
             float firstRowY = BlockManager.Instance.Blocks.Min(b => b.transform.position.y);
             BallMovementManager.Instance.Invincible = true; // as a challenge does: the snake never dies
@@ -111,7 +117,8 @@ namespace SnakeBalls.Tests
         {
             StartSnake();
             Block killed = null;
-            Block.onBlockKilled += b => killed = b;
+            System.Action<Block> onKilled = b => killed = b;
+            Block.onBlockKilled += onKilled;
             try
             {
                 Block block = PlaceBlock(2, 0f, 2.5f);
@@ -132,7 +139,7 @@ namespace SnakeBalls.Tests
             }
             finally
             {
-                Block.onBlockKilled = null;
+                Block.onBlockKilled -= onKilled;
             }
             NoErrors();
         }
@@ -189,8 +196,9 @@ namespace SnakeBalls.Tests
             SpawnManager.Instance.furyBlockChance = 0f; // no second fury block to restart the count
             BlockManager.Instance.Blocks.ForEach(b => b.furyBlock = false);
             int starts = 0, stops = 0;
-            FuryManager.onFuryStart += () => starts++;
-            FuryManager.onFuryStop += () => stops++;
+            System.Action onStart = () => starts++, onStop = () => stops++;
+            FuryManager.onFuryStart += onStart;
+            FuryManager.onFuryStop += onStop;
             try
             {
                 PlaceBlock(1, 0f, 2.5f).furyBlock = true;
@@ -213,7 +221,8 @@ namespace SnakeBalls.Tests
             }
             finally
             {
-                FuryManager.onFuryStart = FuryManager.onFuryStop = null;
+                FuryManager.onFuryStart -= onStart;
+                FuryManager.onFuryStop -= onStop;
             }
             NoErrors();
         }
@@ -296,6 +305,7 @@ namespace SnakeBalls.Tests
         {
             Seed("BestScore int 150");
             Boot();
+            SpawnManager.Instance.blockChance = 1f; // rows are random and may come out empty: a block in every column
             Runner.Tap(One<StartView>().ballStartBtn.gameObject);
             Runner.Frame();
         }
