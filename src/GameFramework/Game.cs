@@ -15,10 +15,7 @@ namespace GameFramework
         #region Events
 
         public static Action onLoadGame;
-        public static Action onGameStart;
         public static Action onGameOver;
-        public static Action onContinue;
-        public static Action onLoadGameEnd;
 
         #endregion
 
@@ -54,9 +51,6 @@ namespace GameFramework
         public void StartGame()
         {
             isGameStarted = true;
-
-            if (onGameStart != null)
-                onGameStart();
         }
 
         /// <summary>
@@ -81,9 +75,6 @@ namespace GameFramework
         {
             isGameOver = false;
             isGameStarted = true;
-
-            if (onContinue != null)
-                onContinue();
         }
 
         /// <summary>
@@ -107,8 +98,8 @@ namespace GameFramework
         }
 
         /// <summary>
-        /// Ends the current load: every behaviour hears OnLoadGameEnd. Nothing happens when no run
-        /// is loaded.
+        /// Ends the current load: no run is loaded or started until the next load. Nothing happens
+        /// when no run is loaded.
         /// </summary>
         public void CallManualLoadGameEnd()
         {
@@ -117,12 +108,6 @@ namespace GameFramework
 
             isGameLoaded = false;
             isGameStarted = false;
-
-            foreach (var behaviour in behaviours.ToArray())
-                behaviour.LoadGameEnd();
-
-            if (onLoadGameEnd != null)
-                onLoadGameEnd();
         }
 
         internal static void Register(GameBehaviour behaviour)

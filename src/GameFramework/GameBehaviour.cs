@@ -38,10 +38,6 @@ namespace GameFramework
         {
         }
 
-        protected virtual void OnLoadGameEnd()
-        {
-        }
-
         #endregion
 
         #region Methods
@@ -51,11 +47,6 @@ namespace GameFramework
             firstLevelStart = loadCount == 0;
             loadCount++;
             OnLoadGame();
-        }
-
-        internal void LoadGameEnd()
-        {
-            OnLoadGameEnd();
         }
 
         #endregion
