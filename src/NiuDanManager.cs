@@ -90,6 +90,18 @@ public class NiuDanManager : MonoBehaviour
         {
             noAdGo.SetActive(false);
         });
+        // The draw follows a watched ad; with none, the no-ad panel shows.
+        startPlayButton.onClick.AddListener(() => UISceneManager.Instance.ShowRewardedAd(watched =>
+        {
+            if (watched)
+            {
+                StartButtonClick();
+            }
+            else
+            {
+                noAdGo.SetActive(true);
+            }
+        }));
     }
 
     private void Localization()

@@ -35,10 +35,12 @@ namespace SnakeBalls.Tests
             return One<NiuDanManager>();
         }
 
-        // The rewarded ad was watched: its callback starts the draw; waits for the reward panel.
+        // The start button with a ready rewarded ad: its callback starts the draw; waits for the reward panel.
         static void Draw(NiuDanManager n)
         {
-            n.StartButtonClick();
+            TJSDKBase.Instance.SetAdsReadyForTest(true);
+            n.OpenPanelButton();
+            Runner.Tap(n.startPlayButton.gameObject);
             for (int i = 0; i < 700 && !n.getRewardPanel.gameObject.activeSelf; i++)
             {
                 Runner.Frame();
@@ -64,7 +66,9 @@ namespace SnakeBalls.Tests
             Assert.False(n.NiuDanPanel.activeSelf);
             Runner.Tap(n.eggButton.gameObject);
 
-            n.StartButtonClick();
+            TJSDKBase.Instance.SetAdsReadyForTest(true);
+            Runner.Tap(n.startPlayButton.gameObject);
+            Assert.Contains("ShowIncent", TJSDKBase.Instance.Calls);
             Runner.Seconds(1f);
             Assert.False(n.getRewardPanel.gameObject.activeSelf);
             Assert.Equal(230f, n.yaoGan.localEulerAngles.z, 1);
@@ -92,6 +96,23 @@ namespace SnakeBalls.Tests
             // Cooling down: the egg does not open the panel.
             Runner.Tap(n.eggButton.gameObject);
             Assert.False(n.NiuDanPanel.activeSelf);
+            NoErrors();
+        }
+
+        [Fact]
+        public void WithNoAdTheStartButtonShowsTheNoAdPanelAndDrawsNothing()
+        {
+            NiuDanManager n = BootNiuDan("Coins int 100", "NiuDanPlayDateKey string " + Today);
+            Runner.Tap(n.eggButton.gameObject);
+            Runner.Tap(n.startPlayButton.gameObject);
+            Assert.True(n.noAdGo.activeSelf);
+            Runner.Seconds(3f);
+            Assert.False(n.getRewardPanel.gameObject.activeSelf);
+            Assert.Equal(100, PrefData.GetCoins());
+            Assert.Equal(0, PlayerPrefs.GetInt("NiuDanPlayCountInOneDay"));
+            Assert.Equal("5/5", n.playTimerText.text);
+            Runner.Tap(n.closeNoAdBtn.gameObject);
+            Assert.False(n.noAdGo.activeSelf);
             NoErrors();
         }
 

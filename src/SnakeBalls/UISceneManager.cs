@@ -552,7 +552,7 @@ namespace SnakeBalls
         /// The rewarded ad if one is ready, else an interstitial, as ShopView.WatchAds does;
         /// callback(false) when there is none.
         /// </summary>
-        private void ShowRewardedAd(Action<bool> callback)
+        public void ShowRewardedAd(Action<bool> callback)
         {
             if (TJSDKBase.Instance.IsIncentReady())
             {
