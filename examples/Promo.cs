@@ -36,7 +36,18 @@ internal static class Promo
         Console.WriteLine("inserts ready: " + (main.isInsertReady() ? main.GetInsertCount() : 0));
         for (int i = 0; i < main.GetInsertCount(); i++, main.FreshInsert())
             Print("  insert", main.GetInsertData(), main.GetInsertData().insertTexture2D_portrait);
-        foreach (Dictionary<string, object> p in (List<object>)TJJson.Deserialize(promos))
+        List<object> named;
+        try
+        {
+            named = (List<object>)TJJson.Deserialize(promos);
+        }
+        catch (Exception e)
+        {
+            // TJMain has reported the file already; its promos cannot be named.
+            Console.WriteLine("promos: the file does not parse (" + e.Message + ")");
+            return 0;
+        }
+        foreach (Dictionary<string, object> p in named)
         {
             TJPromoDataItem item = main.GetPromoData(p["promoName"].ToString());
             Console.WriteLine("promo " + p["promoName"] + ": " + (item == null ? "not ready"
