@@ -80,12 +80,16 @@ public class Function
         foreach (string dir in dirs)
         {
             // Recursion comes before the check, so nested .svn folders go first, and each match is
-            // removed with everything in it.
+            // removed with everything in it, its read-only files cleared first.
             FindAllSVNFolder(dir);
             if (dir.EndsWith(".svn"))
             {
                 DirectoryInfo dirinfo = new DirectoryInfo(dir);
                 dirinfo.Attributes = FileAttributes.Normal;
+                foreach (FileInfo fi in dirinfo.GetFiles("*", SearchOption.AllDirectories))
+                {
+                    fi.Attributes = FileAttributes.Normal;
+                }
                 Directory.Delete(dir, true);
                 Debug.Log(dir);
             }

@@ -187,8 +187,9 @@ public class NiuDanManager : MonoBehaviour
     //游戏摇动动画开始
     private void PlayEggButtonAni()
     {
-        // Infinite incremental loop that StopEggButtonAni must DOKill; the child has to be named
-        // Image.
+        // Infinite incremental loop that StopEggButtonAni must DOKill, as it does first here so
+        // shakes never stack; the child has to be named Image.
+        StopEggButtonAni();
         eggButtonObj.transform.Find("Image").transform.DOShakeRotation(3, new Vector3(0, 0, 36), 4).SetLoops(-1, LoopType.Incremental);
     }
     //游戏摇动动画结束
@@ -268,10 +269,10 @@ public class NiuDanManager : MonoBehaviour
         int coin = UnityEngine.Random.Range(getCoinMin, getCoinMax + 1);
         bool redeemFlag = PlayerPrefs.GetInt(getSkinKey, 0) == 1;
         int getCoinTimes = PlayerPrefs.GetInt(getCoinTimesKey, 0);
-        // At most one skin per day. Otherwise a skin comes on a 10% roll when t is not negative,
-        // or after five coin results in a row, when the sixth draw sees getCoinTimes at 5. Only a
-        // skin result resets that counter; CheckDate does not.
-        if (!redeemFlag && ((UnityEngine.Random.Range(0f, 1f) <= 0.1f && t >= 0) || getCoinTimes >= 5))
+        // At most one skin per day, and only while t is not negative (a skin is left). Then a skin
+        // comes on a 10% roll or after five coin results in a row, when the sixth draw sees
+        // getCoinTimes at 5. Only a skin result resets that counter; CheckDate does not.
+        if (!redeemFlag && t >= 0 && (UnityEngine.Random.Range(0f, 1f) <= 0.1f || getCoinTimes >= 5))
         {
             PlayerPrefs.SetInt(getSkinKey, 1);
             PlayerPrefs.SetInt(getCoinTimesKey, 0);

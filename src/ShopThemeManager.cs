@@ -193,17 +193,14 @@ public class ShopThemeManager : MonoBehaviour, IBeginDragHandler, IEndDragHandle
     {
         lastIndex += value;
 
-        // Out of range, the index is clamped and the method returns with no scroll or panel
-        // update.
+        // Out of range, the index is clamped to the first or last page, which is then shown.
         if (lastIndex < 0)
         {
             lastIndex = 0;
-            return;
         }
         else if (lastIndex >= itemCount)
         {
             lastIndex = itemCount - 1;
-            return;
         }
 
         float locate = lastIndex * offsetValue;

@@ -86,7 +86,7 @@ public class Skin : MonoBehaviour,IPointerClickHandler
             else
                 LockImg.SetActive(IsLocked);
         }
-        if (IsLocked && skinGetWay == SkinGetWay.share)
+        if (IsLocked && skinGetWay == SkinGetWay.share && LockImg != null)
         {
             LockImg.SetActive(false);
         }
@@ -247,15 +247,16 @@ public class Skin : MonoBehaviour,IPointerClickHandler
 
 
 /// <summary>
-/// 把图片设为原始尺寸并设置位置
+/// 把图片设为给定尺寸并设置位置
 /// </summary>
 /// <param name="img">Image 组件</param>
 /// <param name="sizeDelta">UI 元素的宽和高</param>
 /// <param name="position">UI 元素的坐标</param>
 public void UpdateElement(Image img,Vector2 sizeDelta,Vector3 position)
     {
-        // The image takes the pixel size of its sprite.
+        // The image takes the given size, not the pixel size of its sprite.
         img.SetNativeSize();
+        img.GetComponent<RectTransform>().sizeDelta = sizeDelta;
         img.transform.localPosition = position;
     }
     /// <summary>
@@ -441,7 +442,7 @@ public void UpdateElement(Image img,Vector2 sizeDelta,Vector3 position)
     private void ShakeAnim(int index)
     {
         // Each piece moves along x from 10 to -10 to 0 in 0.8s. It keeps its own y and z, and
-        // loops without end (-1) until paused.
+        // loops without end (-1) until killed.
         T[index] = Body[index].transform.DOLocalPath(new Vector3[] { new Vector3(10, Body[index].transform.localPosition.y, Body[index].transform.localPosition.z),
                 new Vector3(-10, Body[index].transform.localPosition.y, Body[index].transform.localPosition.z),
                 new Vector3(0, Body[index].transform.localPosition.y, Body[index].transform.localPosition.z) }, 0.8f, PathType.Linear, PathMode.Full3D, 10).SetEase(Ease.Linear).SetLoops(-1);
@@ -450,11 +451,11 @@ public void UpdateElement(Image img,Vector2 sizeDelta,Vector3 position)
 
     public void StopShakeAnim()
     {
-        // Stop the coroutine first so no further pieces start after the pause below.
+        // Stop the coroutine first so no further pieces start after the kill below.
         StopCoroutine("Shake");
         for (int i = 0; i < Body.Length; i++)
         {
-            T[i].Pause();
+            T[i].Kill();
         }
         for (int j = 0; j < Body.Length; j++)
         {

@@ -210,12 +210,12 @@ public class NiuDanSkin : MonoBehaviour
     }
 
     /// <summary>
-    /// SetNativeSize sizes the image from its sprite, and only the position is set from the
-    /// arguments.
+    /// The image takes the given size and position.
     /// </summary>
     public void UpdateElement(Image img, Vector2 sizeDelta, Vector3 position)
     {
         img.SetNativeSize();
+        img.GetComponent<RectTransform>().sizeDelta = sizeDelta;
         img.transform.localPosition = position;
     }
 
@@ -592,7 +592,7 @@ public class PrefData : MonoBehaviour
     {
         for(int i = 0; i < SkinConfig.Instance.Infos.Count; i++)
         {
-            if (IsLockedSkin(i))
+            if (IsLockedSkin(SkinConfig.Instance.Infos[i].skinIndex))
             {
                 return false;
             }

@@ -212,7 +212,7 @@ public class ZHLocalization  {
     private void SetLanguage(SystemLanguage language)
     {
         this.language = language;
-         PlayerPrefs.SetString(SAVE_KEY, SystemLanguage.English.ToString());
+         PlayerPrefs.SetString(SAVE_KEY, language.ToString());
     }
     /// <summary>
     /// 初始化

@@ -130,6 +130,7 @@ namespace SnakeBalls.Tests
             Assert.Equal(skin, PrefData.GetCurrentSkin());
             Assert.Equal(skin, n.getRewardPanel.Find("Snake").GetComponent<NiuDanSkin>().SkinIndex);
             Assert.Equal(skin, n.transform.parent.Find("SkinItem").GetComponent<Skin>().SkinIndex);
+            Assert.Equal(new Vector2(80f, 80f), n.getRewardPanel.Find("Snake").GetComponent<NiuDanSkin>().Body[1].GetComponent<RectTransform>().sizeDelta);
             Assert.Equal(0, PlayerPrefs.GetInt("NiuDanCoinTimes"));
             // Shown shaking: the head sways sideways.
             Transform head = n.getRewardPanel.Find("Snake").GetComponent<NiuDanSkin>().Body[0].transform;
@@ -149,6 +150,14 @@ namespace SnakeBalls.Tests
             Assert.True(PrefData.GetCoins() > 100);
             Assert.Equal(6, PlayerPrefs.GetInt("NiuDanCoinTimes"));
             Assert.Equal(2, PlayerPrefs.GetInt("NiuDanPlayCountInOneDay"));
+            n.CloseGetRewardPanel();
+
+            // A new day's skin is due, but no skin is left locked: coins.
+            PlayerPrefs.SetInt("NiuDanGetSkin", 0);
+            PlayerPrefs.SetString("UnlockAll", "true");
+            Draw(n);
+            Assert.True(Active(n.getRewardPanel, "Coin"));
+            Assert.Equal(skin, PrefData.GetCurrentSkin());
             NoErrors();
         }
 

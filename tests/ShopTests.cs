@@ -100,7 +100,7 @@ namespace SnakeBalls.Tests
         [Fact]
         public void SelectingAnUnlockedSkinMakesItCurrentAndStopsThePreviousShake()
         {
-            OpenShop(Bought(new[] { 3 }));
+            OpenShop(Bought(new[] { 3, 6 }));
             Runner.Seconds(1);
             Skin old = Item(0);
             Runner.Tap(Item(3).gameObject);
@@ -111,6 +111,10 @@ namespace SnakeBalls.Tests
             Runner.Seconds(1);
             Assert.All(old.Body, b => Assert.Equal(0f, b.transform.localPosition.x));
             Assert.Contains(Item(3).Body, b => b.transform.localPosition.x != 0f);
+            // A skin of another kind brings its own ball spacing (Same 0.55, HeadBigger 0.4).
+            Runner.Tap(Item(6).gameObject);
+            Assert.Equal(0.4f, BallSnake.Instance.spacing);
+            Runner.Tap(Item(3).gameObject);
             One<ShopView>().BackButtonClick();
             Runner.Frames(2);
             Assert.Equal(3, One<StartSkinShow>().skin.SkinIndex);
@@ -275,6 +279,11 @@ namespace SnakeBalls.Tests
             Assert.Equal(1f, themes.skinBgImageArr[4].color.r);
             Drag(300, 600);
             Assert.Equal(0.75f, themes.scroll.horizontalNormalizedPosition, 4);
+            // A swipe longer than a page from there sums past the last page: it stops on the last one.
+            themes.ScrollMove(2);
+            Runner.Seconds(0.5f);
+            Assert.Equal(1f, themes.scroll.horizontalNormalizedPosition, 4);
+            Assert.Equal("800", themes.lockPanel.transform.Find("Lock/Value").GetComponent<Text>().text);
             NoErrors();
         }
 
@@ -309,6 +318,9 @@ namespace SnakeBalls.Tests
             // Bars and blocks are spawned at random: one of each from its factory, as the spawner takes them.
             Assert.Equal(Color.black, BarFactory.Instance.CreateBar().image.color);
             Assert.Equal(Color.white, BlockFactory.Instance.CreateBlock().valueTextComponent.color);
+            // With no bar manager (as in the editor), a bar still takes the theme's look.
+            UnityEngine.Object.DestroyImmediate(BarManager.Instance);
+            Assert.Equal(Color.black, BarFactory.Instance.CreateBar().image.color);
             NoErrors();
         }
 

@@ -145,6 +145,23 @@ namespace SnakeBalls.Tests
         }
 
         [Fact]
+        public void AHitHeadHandsTheLeadToTheNextBallAtItsSidewaysPlace()
+        {
+            StartSnake();
+            Runner.Down(540, 960);
+            Runner.Frame();
+            Runner.Move(740, 960);
+            Runner.Frames(15);
+            Ball head = Snake.MainBall, second = Snake.Balls[1];
+            float x = Head.x;
+            Assert.NotEqual(x, second.transform.position.x, 2);
+            head.Hit(PlaceBlock(5, 0f, 5f));
+            Assert.Same(second, Snake.MainBall);
+            Assert.Equal(x, second.transform.position.x, 3);
+            NoErrors();
+        }
+
+        [Fact]
         public void SideContactsDoNotCountAndBarsStopSidewaysMotion()
         {
             StartSnake();

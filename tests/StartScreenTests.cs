@@ -41,11 +41,18 @@ namespace SnakeBalls.Tests
             Skin skin = view.transform.Find("SkinItem").GetComponent<Skin>();
             Assert.Equal(0, skin.SkinIndex);
             Assert.Equal("Skin/Sprite/0/head", skin.Body[0].sprite.name);
+            Assert.Equal(new Vector2(80f, 80f), skin.Body[1].GetComponent<RectTransform>().sizeDelta);
             string prefs = File.ReadAllText(PlayerPrefs.FilePath);
             Assert.Contains("Coins int 0", prefs);
             Assert.Contains("Skin int 0", prefs);
             Assert.Contains("FirstPay string true", prefs);
             Assert.Contains("priceMin int 200", prefs);
+            NoErrors();
+
+            // A locked share skin as the current one: the start skin, with no lock image, loads it.
+            Seed("Skin int 5");
+            skin = BootStart().transform.Find("SkinItem").GetComponent<Skin>();
+            Assert.Equal("Skin/Sprite/5/head", skin.Body[0].sprite.name);
             NoErrors();
         }
 

@@ -160,14 +160,14 @@ namespace SnakeBalls
 
                 // The new head takes the old head's x and its own y.
                 nextPosition.x = position.x; // On choisit que la boule qui prendra la place de la boule principale se décale latéralement.
-                // mainBall still refers to the removed ball at this point.
+                // SetMainBall promotes balls[0], giving it back its rigidbody, before it is moved and
+                // the trail is rebuilt from it.
+                SetMainBall();
                 mainBall.movementController.Position_Physical = nextPosition;
 
                 // Le premier point est propulsé en avant pour commencer à dessiner le serpent à partir du point actuel (faux en soit) de la boule principale.
                 points[0] = nextPosition;
-                // The trail is rebuilt before SetMainBall promotes balls[0].
                 UpdateSnake();
-                SetMainBall();
                 // Renumbers values so the new head is 0.
                 UpdateSnakeBallsValue();        
             }
@@ -435,6 +435,7 @@ namespace SnakeBalls
             int index = SkinConfig.Instance.Infos.FindIndex(s => s.skinIndex == PrefData.GetCurrentSkin());
             Debug.Log("UpdataSkin" + index);
             currentSkin = SkinConfig.Instance.Infos[index];
+            spacing = currentSkin.Spacing;
             // Rebuilds the whole snake so every ball takes the new skin's sprites.
             LaunchSnake(transform.position);
             BallItemFactory.Instance.RealClear();
@@ -531,7 +532,7 @@ namespace SnakeBalls
                             Util.GetLast(balls).GetComponent<BallImage>().UpdateBallImg(currentSkin.BodySizeDelta, sprite);
                             break;
                         case 2:
-                            sprite = Resources.Load<Sprite>("Skin/Sprite/" + currentSkin.skinIndex + "/" + balls.Count % 2);
+                            sprite = Resources.Load<Sprite>("Skin/Sprite/" + currentSkin.skinIndex + "/" + (balls.Count - 1) % 2);
                             Util.GetLast(balls).GetComponent<BallImage>().UpdateBallImg(currentSkin.BodySizeDelta, sprite);
                             break;
                         default:

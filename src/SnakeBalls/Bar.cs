@@ -54,7 +54,9 @@ namespace SnakeBalls
         // Unity messages 
         void OnEnable()
         {
-            BarManager.Instance.Register(this);
+            // BarManager may be missing, as in edit mode.
+            if (BarManager.Instance != null)
+                BarManager.Instance.Register(this);
 
             // Christmas and the default theme both load the Base bar sprite. LightBlue keeps the
             // sprite and tints it black.

@@ -1,5 +1,5 @@
 // Stand-in for DOTween (DG.Tweening): TweenSettingsExtensions (SetEase, SetLoops, SetDelay, OnComplete) and
-// TweenExtensions (Play, Pause).
+// TweenExtensions (Play, Pause, Kill).
 namespace DG.Tweening
 {
     public static class TweenSettingsExtensions
@@ -53,6 +53,15 @@ namespace DG.Tweening
             }
             t.playing = false;
             return t;
+        }
+
+        // As with Pause, a null tween is left alone.
+        public static void Kill(this Tween t, bool complete = false)
+        {
+            if (t != null)
+            {
+                t.Kill(complete);
+            }
         }
     }
 }
