@@ -74,7 +74,11 @@ namespace SnakeBalls.Tests
         [Theory]
         [InlineData("VivoAds", "ShowBanner", "showBanner()", "Banner|onADReceive,Banner|onADExposure,Banner|onADExposure", true, false)]
         [InlineData("OppoAds", "ShowInsert", "showInsert()", "Insert|onNoAD|reason,Insert|onADClosed", false, false)]
-        [InlineData("JinshanAds", "ShowIncent", "showIncent()", "Incent|onNoAD|x,Incent|onADComplete,Incent|onADIncomplete", true, false)]
+        [InlineData("JinshanAds", "ShowIncent", "showIncent()", "Incent|onNoAD|x,Incent|onADComplete,Incent|onADIncomplete", false, false)]
+        [InlineData("JinshanAds", "ShowIncent", "showIncent()", "Incent|onADError|x,Incent|onADComplete", false, false)]
+        [InlineData("MeizuShenqiAds", "ShowIncent", "showVideo()", "Incent|onADClosed,Incent|onADComplete", false, false)]
+        [InlineData("MeizuShenqiAds", "ShowIncent", "showVideo()", "Incent|onADComplete,Incent|onADClosed", true, false)]
+        [InlineData("TjapAds", "ShowAwake", "showSplash()", "Splash|onNoAD|x,Splash|onADExposure", false, false)]
         [InlineData("LenovoAds", "ShowIncent", "showIncent()", "Incent|onADComplete,Incent|onADClosed", true, false)]
         [InlineData("GdtAds", "ShowIncent", "showSplash()", "Splash|onADExposure,Splash|onADClosed", true, false)]
         [InlineData("NubiaAds", "ShowIncent", "showSplash()", "Splash|onNoAD", false, false)]
@@ -142,17 +146,23 @@ namespace SnakeBalls.Tests
         }
 
         [Fact]
-        public void ApplovinAsksThePluginAndHiddenAnswersTheRewardedAd()
+        public void ApplovinAsksThePluginAndHiddenAnswersTheAdThatWasShown()
         {
             AdsBase ad = Make("ApplovinAds", "sdk", "TJSDK");
             Assert.Equal("SetSdkKey(sdk),InitializeSdk(),SetUnityAdListener(TJSDK),LoadRewardedInterstitial(),PreloadInterstitial()", string.Join(",", AppLovin.Calls));
 
             Assert.False(ad.IsIncentReady());
             Assert.Equal("LoadRewardedInterstitial()", AppLovin.Calls.Last());
+            List<bool> inter = new List<bool>();
             ad.ShowIncent(answers.Add);
+            ad.ShowInsertVideo(inter.Add);
+            ad.OnADCallBack("HIDDENINTER");
+            Assert.Equal(new[] { true }, inter);
+            Assert.Empty(answers);
             ad.OnADCallBack("HIDDENREWARDED");
 
             Assert.Equal(new[] { true }, answers);
+            Assert.Equal(new[] { true }, inter);
         }
 
         [Fact]

@@ -35,8 +35,7 @@ namespace BelviNia.EvviTec.Ads
         public override void ShowInsertVideo(Action<bool> ac = null)
         {
 
-            // Stored in insertCallBack, but the hidden handler below only fires incentCallBack, so
-            // this callback is never invoked.
+            // Answered by the interstitial's hidden event in OnADCallBack.
             insertCallBack = ac;
             TJLog("展示插屏视频");
             AppLovin.ShowInterstitial();
@@ -49,8 +48,9 @@ namespace BelviNia.EvviTec.Ads
             if (ev.Contains("REWARDAPPROVEDINFO"))
             {
                 string[] strs = ev.Split('|');
-                // double.Parse uses the current culture and throws on a malformed amount.
-                double currencyAmount = double.Parse(strs[1]);
+                // The amount comes with a dot for decimals whatever the device's culture; a malformed
+                // amount throws.
+                double currencyAmount = double.Parse(strs[1], System.Globalization.CultureInfo.InvariantCulture);
                 string currency = strs[2];
                 TJLog("视频开始播放  ");
             }
@@ -77,7 +77,17 @@ namespace BelviNia.EvviTec.Ads
             else if (ev.Contains("HIDDENREWARDED") || ev.Contains("HIDDENINTER"))
             {
                 TJLog("视频播放完成，现在取下次视频");
-                if (incentCallBack != null)
+                // Each ad answers its own callback; the interstitial is loaded again too.
+                if (ev.Contains("HIDDENINTER"))
+                {
+                    if (insertCallBack != null)
+                    {
+                        insertCallBack(true);
+                        insertCallBack = null;
+                    }
+                    LoadInsert();
+                }
+                else if (incentCallBack != null)
                 {
                     incentCallBack(true);
                     incentCallBack = null;

@@ -58,8 +58,8 @@ namespace BelviNia.EvviTec.Ads
 
                     switch (vals[1])
                     {
-                        // Closing gives no result. The result comes only from the complete or
-                        // incomplete event.
+                        // Closing gives no result. The result comes from the complete,
+                        // incomplete, no-ad or load-error event.
                         case "onADClosed":
                             TJLog("关闭激励视频广告");
                             break;
@@ -80,14 +80,23 @@ namespace BelviNia.EvviTec.Ads
                                 incentCallBack = null;
                             }
                             break;
-                        // No-ad and load-error events leave incentCallBack pending, so the caller
-                        // gets no result until a later show completes.
+                        // No-ad and load-error events answer the pending caller with false.
                         case "onNoAD":
                             TJLog("无激励视频广告：" + vals[2]);
+                            if (incentCallBack != null)
+                            {
+                                incentCallBack(false);
+                                incentCallBack = null;
+                            }
                             break;
 
                         case "onADError":
                             TJLog("激励视频广告加载错误：" + vals[2]);
+                            if (incentCallBack != null)
+                            {
+                                incentCallBack(false);
+                                incentCallBack = null;
+                            }
                             break;
 
                         default:

@@ -245,9 +245,14 @@ namespace BelviNia.EvviTec.Ads
                             break;
 
                         case "onADClosed":
-                            // Closing the video does not report a result. The reward depends only
-                            // on onADComplete, so closing early leaves the callback waiting.
+                            // The reward depends only on onADComplete, which clears the callback, so
+                            // a close that still finds it waiting was early and answers false.
                             TJLog("关闭激励视频广告");
+                            if (incentCallBack != null)
+                            {
+                                incentCallBack(false);
+                                incentCallBack = null;
+                            }
                             break;
 
                         case "onADComplete":

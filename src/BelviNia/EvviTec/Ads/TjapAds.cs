@@ -108,13 +108,14 @@ namespace BelviNia.EvviTec.Ads
         }
 
         /// <summary>
-        /// Unlike the other show methods this does not check hasInit, makes an instance call rather
-        /// than a static one, and neither stores nor calls ac.
+        /// Unlike the other show methods this does not check hasInit. It shows a splash, so ac is
+        /// answered by the splash events.
         /// </summary>
         public override void ShowAwake(System.Action<bool> ac)
         {
             TJLog("展示唤醒广告");
-            jo.Call("showSplash");
+            splashCallBack = ac;
+            jo.CallStatic("showSplash");
         }
 
 
