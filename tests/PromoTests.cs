@@ -127,6 +127,7 @@ namespace SnakeBalls.Tests
             Until(() => main.isIconReady() && main.isInsertReady());
 
             Assert.Equal(1, Got("GET /api/promo/config?appid=APP&os=android&version=1.0.2&deviceId=" + SystemInfo.deviceUniqueIdentifier + " "));
+            Assert.Equal(3, Runner.Log.Count(l => l.Contains("请求地址:https://") && l.Contains("/api/promo/")));
             Assert.Equal(1, Got("GET /a.png"));
             Assert.Equal(2, main.GetIconCount());
             Assert.Equal("1", main.GetIconData().id);
@@ -159,6 +160,29 @@ namespace SnakeBalls.Tests
             Until(() => main.isIconReady() && main.GetIconCount() == 51);
             main.FreshAdData(ADTYPE.icon);
             Until(() => Got("GET /0.png") == 2);
+        }
+
+        [Fact]
+        public void ARefreshWithFewerIconsOrABadItemKeepsTheRestShowing()
+        {
+            Answer("/api/promo/config", "{\"icon\":\"on\",\"inters\":\"off\"}");
+            Answer("/api/promo/icon", "[" + Item(1, "a.png") + "," + Item(2, "a.png") + "]");
+            Image("/a.png");
+            TJMain main = StartAlone();
+            main.Init("APP");
+            Until(() => main.isIconReady() && main.GetIconCount() == 2);
+            main.FreshIcon();
+
+            Answer("/api/promo/icon", "[" + Item(3, "a.png", "apk") + "," + Item(4, "a.png").Replace(",\"packages\":\"p4\"", "") + "," + Item(5, "a.png") + "]");
+            main.FreshAdData(ADTYPE.icon);
+            Until(() => main.isIconReady() && main.GetIconData().id == "5");
+            main.ShowIconEvent();
+            main.OpenIconUrl();
+
+            Assert.Equal(1, main.GetIconCount());
+            Assert.Contains("Java com.tjad.Main.openUrl(5, T5, http://go.example/5)", AndroidJavaObject.Calls);
+            Assert.Equal(2, Runner.Log.Count(l => l.StartsWith("TJAnalysis:解析数据失败")));
+            NoErrors();
         }
 
         [Fact]

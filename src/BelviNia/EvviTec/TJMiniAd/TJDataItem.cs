@@ -52,19 +52,18 @@ namespace BelviNia.EvviTec.TJMiniAd
         public Texture2D iconTexture2D
         {
             get { return _iconTexture2D; }
-            // Replacing a texture does not reset the cached sprite, so after the first sprite is
-            // built, the sprite keeps showing the old texture.
-            set { _iconTexture2D = value; }
+            // Replacing a texture drops the cached sprite, so the next read builds it anew.
+            set { _iconTexture2D = value; _iconSprite = null; }
         }
         public Texture2D insertTexture2D_portrait
         {
             get { return _insertTexture2D_portrait; }
-            set { _insertTexture2D_portrait = value; }
+            set { _insertTexture2D_portrait = value; _insertSprite_portrait = null; }
         }
         public Texture2D insertTexture2D_landscape
         {
             get { return _insertTexture2D_landscape; }
-            set { _insertTexture2D_landscape = value; }
+            set { _insertTexture2D_landscape = value; _insertSprite_landscape = null; }
         }
 
         public Sprite iconSprite

@@ -49,9 +49,9 @@ namespace BelviNia.EvviTec.TJMiniAd{
 		public const string version = "1.0.2";
 		const string os = "android";
 		
-		const string initURL = "http://console.promo-server.example:8089/api/promo/config?appid={0}&os=android&version="+version+"&deviceId={1}";
-		const string iconURL = "http://console.promo-server.example:8089/api/promo/icon?os=android&version="+version+"&deviceId={0}";
-		const string insertURL = "http://console.promo-server.example:8089/api/promo/inters?os=android&version="+version+"&deviceId={0}";
+		const string initURL = "https://console.promo-server.example:8089/api/promo/config?appid={0}&os=android&version="+version+"&deviceId={1}";
+		const string iconURL = "https://console.promo-server.example:8089/api/promo/icon?os=android&version="+version+"&deviceId={0}";
+		const string insertURL = "https://console.promo-server.example:8089/api/promo/inters?os=android&version="+version+"&deviceId={0}";
 		
 		//------------------request status-----------
 		const string SETUP = "初始化";
@@ -80,6 +80,9 @@ namespace BelviNia.EvviTec.TJMiniAd{
 		int iconShowIndex = 0;
 		int IconShowIndex{
 			get{
+				if(iconShowIndex >= iconReadyList.Count){
+					iconShowIndex = 0;
+				}
 				return iconShowIndex;
 			}
 			set{
@@ -98,6 +101,9 @@ namespace BelviNia.EvviTec.TJMiniAd{
 
 		int InsertShowIndex{
 			get{
+				if(insertShowIndex >= insertReadyList.Count){
+					insertShowIndex = 0;
+				}
 				return insertShowIndex;
 			}
 			set{
@@ -458,23 +464,29 @@ namespace BelviNia.EvviTec.TJMiniAd{
 			}
 			for(int i = 0; i < dataDic.Count; i++){
 				TJDataItem temp = new TJDataItem();
-				temp.id = dataDic[i]["id"].ToString();
-				temp.title = dataDic[i]["title"].ToString();
-				temp.enable = dataDic[i]["enable"].ToString().Equals("on");
-				
-				temp.appTitle = dataDic[i]["appTitle"].ToString();
-				temp.appDescription = dataDic[i]["appDescription"].ToString();
-				temp.appCtatext = dataDic[i]["appCtatext"].ToString();
-				temp.clickUrl = dataDic[i]["clickUrl"].ToString();
-				
-				
-				temp.iconUrl = dataDic[i]["iconPicUrl"].ToString();
-				temp.insertUrl_portrait = dataDic[i]["portraitPicUrl"].ToString();
-				temp.insertUrl_landscape = dataDic[i]["landscapePicUrl"].ToString();
-				temp.videoUrl = dataDic[i]["videoUrl"].ToString();
-				temp.packages = dataDic[i]["packages"].ToString();
-				
-				temp.urlType = (URLTYPE)Enum.Parse(typeof(URLTYPE), dataDic[i]["urlType"].ToString());
+				try{
+					temp.id = dataDic[i]["id"].ToString();
+					temp.title = dataDic[i]["title"].ToString();
+					temp.enable = dataDic[i]["enable"].ToString().Equals("on");
+					
+					temp.appTitle = dataDic[i]["appTitle"].ToString();
+					temp.appDescription = dataDic[i]["appDescription"].ToString();
+					temp.appCtatext = dataDic[i]["appCtatext"].ToString();
+					temp.clickUrl = dataDic[i]["clickUrl"].ToString();
+					
+					
+					temp.iconUrl = dataDic[i]["iconPicUrl"].ToString();
+					temp.insertUrl_portrait = dataDic[i]["portraitPicUrl"].ToString();
+					temp.insertUrl_landscape = dataDic[i]["landscapePicUrl"].ToString();
+					temp.videoUrl = dataDic[i]["videoUrl"].ToString();
+					temp.packages = dataDic[i]["packages"].ToString();
+					
+					temp.urlType = (URLTYPE)Enum.Parse(typeof(URLTYPE), dataDic[i]["urlType"].ToString());
+				}catch(Exception e){
+					TJAnalysis.Event(AnalysisEvent.解析数据失败.ToString() + ": " + e.Message);
+					TJLog("解析失败");
+					continue;
+				}
 				
 				AddPackages(temp.id, temp.title, temp.packages);
 				
@@ -628,6 +640,7 @@ namespace BelviNia.EvviTec.TJMiniAd{
 					dataItem.promoState = dataDicList[i]["promoState"].ToString().Equals("on");
 				}catch(Exception e){
 					TJLog("AnalysisPromoData 解析错误:" + e.Message);
+					continue;
 				}
 				try{
 					dataItem.showStyle = (SHOWSTYLE)Enum.Parse(typeof(SHOWSTYLE), dataDicList[i]["showStyle"].ToString());
