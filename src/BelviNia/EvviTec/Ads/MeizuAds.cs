@@ -118,17 +118,17 @@ namespace BelviNia.EvviTec.Ads
 
         /// <summary>
         /// Messages look like "Type|event" or "Type|event|detail". A message without a '|' makes
-        /// strArray[1] throw, and unknown types are ignored.
+        /// vals[1] throw, and unknown types are ignored.
         /// </summary>
         public override void OnADCallBack(string str)
         {
             TJLog("广告回调: " + str);
 
-            string[] strArray = str.Split('|');
-            switch (strArray[0])
+            string[] vals = str.Split('|');
+            switch (vals[0])
             {
                 case "Banner":
-                    switch (strArray[1])
+                    switch (vals[1])
                     {
                         case "onADReceive":
                             TJLog("收到Banner广告");
@@ -165,14 +165,14 @@ namespace BelviNia.EvviTec.Ads
                             break;
 
                         default:
-                            TJLog("其它Banner回调：" + strArray[1]);
+                            TJLog("其它Banner回调：" + vals[1]);
                             break;
                     }
 
                     break;
 
                 case "Insert":
-                    switch (strArray[1])
+                    switch (vals[1])
                     {
                         case "onADReceive":
                             TJLog("收到插屏广告");
@@ -213,14 +213,14 @@ namespace BelviNia.EvviTec.Ads
                             break;
 
                         default:
-                            TJLog("其它插屏回调：" + strArray[1]);
+                            TJLog("其它插屏回调：" + vals[1]);
                             break;
                     }
 
                     break;
 
                 case "Splash":
-                    switch (strArray[1])
+                    switch (vals[1])
                     {
                         case "onADExposure":
                             TJLog("曝光开屏广告");
@@ -241,9 +241,9 @@ namespace BelviNia.EvviTec.Ads
                             break;
 
                         case "onNoAD":
-                            // This reads strArray[2], so an "onNoAD" message without a detail part
+                            // This reads vals[2], so an "onNoAD" message without a detail part
                             // throws before any fallback runs.
-                            TJLog("无开屏广告：" + strArray[2]);
+                            TJLog("无开屏广告：" + vals[2]);
                             if (incentCallBack != null)
                             {
                                 // Fallback: if the splash ad is missing, an interstitial is shown

@@ -105,17 +105,17 @@ namespace BelviNia.EvviTec.Ads
 
         /// <summary>
         /// Messages look like "Type|event" with an optional detail. A message without a '|' throws
-        /// on strArray[1], and unknown types are ignored.
+        /// on vals[1], and unknown types are ignored.
         /// </summary>
         public override void OnADCallBack(string str)
         {
             TJLog("广告回调: " + str);
 
-            string[] strArray = str.Split('|');
-            switch (strArray[0])
+            string[] vals = str.Split('|');
+            switch (vals[0])
             {
                 case "Banner":
-                    switch (strArray[1])
+                    switch (vals[1])
                     {
                         case "onADReceive":
                             TJLog("收到Banner广告");
@@ -150,14 +150,14 @@ namespace BelviNia.EvviTec.Ads
                             break;
 
                         default:
-                            TJLog("其它Banner回调：" + strArray[1]);
+                            TJLog("其它Banner回调：" + vals[1]);
                             break;
                     }
 
                     break;
 
                 case "Insert":
-                    switch (strArray[1])
+                    switch (vals[1])
                     {
                         case "onADReceive":
                             TJLog("收到插屏广告");
@@ -196,14 +196,14 @@ namespace BelviNia.EvviTec.Ads
                             break;
 
                         default:
-                            TJLog("其它插屏回调：" + strArray[1]);
+                            TJLog("其它插屏回调：" + vals[1]);
                             break;
                     }
 
                     break;
 
                 case "Incent":
-                    switch (strArray[1])
+                    switch (vals[1])
                     {
                         case "onADReceive":
                             TJLog("收到激励视频广告");
@@ -268,7 +268,7 @@ namespace BelviNia.EvviTec.Ads
                             break;
 
                         default:
-                            TJLog("其它激励插屏回调：" + strArray[1]);
+                            TJLog("其它激励插屏回调：" + vals[1]);
                             break;
                     }
 

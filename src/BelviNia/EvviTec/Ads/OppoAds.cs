@@ -104,11 +104,11 @@ namespace BelviNia.EvviTec.Ads
             TJLog("广告回调: " + str);
 
             // Format is "Type|event[|detail]". Events that are not listed are ignored.
-            string[] strArray = str.Split('|');
-            switch (strArray[0])
+            string[] vals = str.Split('|');
+            switch (vals[0])
             {
                 case "Banner":
-                    switch (strArray[1])
+                    switch (vals[1])
                     {
                         case "onADReceive":
                             TJLog("接收到Banner广告");
@@ -138,16 +138,16 @@ namespace BelviNia.EvviTec.Ads
                     break;
 
                 case "Insert":
-                    switch (strArray[1])
+                    switch (vals[1])
                     {
                         case "onADReceive":
                             TJLog("已收到插屏广告");
                             break;
 
                         case "onNoAD":
-                            // Reads strArray[2], so this "onNoAD" message must carry a detail part
+                            // Reads vals[2], so this "onNoAD" message must carry a detail part
                             // or the method throws.
-                            TJLog("无插屏广告:" + strArray[2]);
+                            TJLog("无插屏广告:" + vals[2]);
                             if (insertCallBack != null)
                             {
                                 insertCallBack(false);
@@ -174,7 +174,7 @@ namespace BelviNia.EvviTec.Ads
                     break;
 
                 case "Splash":
-                    switch (strArray[1])
+                    switch (vals[1])
                     {
                         case "onADExposure":
                             TJLog("曝光开屏广告");

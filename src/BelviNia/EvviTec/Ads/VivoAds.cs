@@ -114,10 +114,10 @@ namespace BelviNia.EvviTec.Ads{
 		/// <param name="str">String.</param>
 		public override void OnADCallBack(string str){
 			TJLog("广告回调: " + str);
-			string[] andr = str.Split('|');
-			switch(andr[0]){
+			string[] vals = str.Split('|');
+			switch(vals[0]){
 			case "Banner":
-				switch(andr[1]){
+				switch(vals[1]){
 				case "onADReceive":
 					TJLog("接收到Banner广告");
 					break;
@@ -138,12 +138,12 @@ namespace BelviNia.EvviTec.Ads{
 				}
 				break;
 			case "Insert":
-				switch(andr[1]){
+				switch(vals[1]){
 				case "onADReceive":
 					TJLog("已收到插屏广告");
 					break;
 				case "onNoAD":
-					TJLog("无插屏广告:" + andr[2]);
+					TJLog("无插屏广告:" + vals[2]);
 					if(insertCallBack != null){
 						insertCallBack(false);
 						insertCallBack = null;
@@ -162,7 +162,7 @@ namespace BelviNia.EvviTec.Ads{
 				}
 				break;
 			case "Splash":
-				switch(andr[1]){
+				switch(vals[1]){
 				case "onADExposure":
 					TJLog("曝光开屏广告");
 					break;
