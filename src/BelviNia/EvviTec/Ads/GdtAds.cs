@@ -234,7 +234,7 @@ namespace BelviNia.EvviTec.Ads
         /// Lookup table for the "Native" branch, built on the first native event. It is static, so
         /// every instance shares it.
         /// </summary>
-        static Dictionary<string, int> actions;
+        static Dictionary<string, int> nativeEventIds;
 
         /// <summary>
         /// The message format is "Type|event[|detail]". vals[1] is read without checking the
@@ -381,23 +381,23 @@ namespace BelviNia.EvviTec.Ads
                     }
                     break;
                 case "Native":
-                    if (actions == null)
+                    if (nativeEventIds == null)
                     {
-                        actions = new Dictionary<string, int>(7);
-                        actions.Add("onADReceive", 0);
-                        actions.Add("onNoAD", 1);
-                        actions.Add("onADOpened", 2);
-                        actions.Add("onADExposure", 3);
-                        actions.Add("onADClicked", 4);
-                        actions.Add("onADClosed", 5);
-                        actions.Add("onADError", 6);
+                        nativeEventIds = new Dictionary<string, int>(7);
+                        nativeEventIds.Add("onADReceive", 0);
+                        nativeEventIds.Add("onNoAD", 1);
+                        nativeEventIds.Add("onADOpened", 2);
+                        nativeEventIds.Add("onADExposure", 3);
+                        nativeEventIds.Add("onADClicked", 4);
+                        nativeEventIds.Add("onADClosed", 5);
+                        nativeEventIds.Add("onADError", 6);
                     }
-                    int v;
+                    int eventId;
                     // Event names not in the table go to the else branch and only log. Their
                     // callback stays pending.
-                    if (actions.TryGetValue(vals[1], out v))
+                    if (nativeEventIds.TryGetValue(vals[1], out eventId))
                     {
-                        switch (v)
+                        switch (eventId)
                         {
                             case 0: TJLog("收到原生广告"); break;
                             case 1:
