@@ -28,7 +28,7 @@ namespace BelviNia.EvviTec.Ads
             // Stored before CheckState because CheckState may call Init(mKey) again and needs the
             // keys already in place.
             mKey = key;
-            // A first Init runs inside CheckState (its lazy Init); going on here too made each call twice.
+            // A first Init runs inside CheckState (its lazy Init); going on here would make each call twice.
             bool lazy = !hasInit;
             if (!CheckState() || lazy) return;
             // Set before the native calls so the CheckState call made by each later Show method
