@@ -25,10 +25,10 @@ namespace BelviNia.EvviTec.Ads
             // Key order here is banner, insert, video. There is no splash slot, unlike MeizuAds.
             if (key.Length > 0 && key[0] != null)
             {
-                // The banner is always full width: the field is overwritten and the literal 1 is
+                // The banner is always full width: the field is overwritten and fill is
                 // sent instead of the configured width.
                 bannerWidth = BannerWidth.fill;
-                jo.Call("initBanner", key[0], (int) bannerPos, 1);
+                jo.Call("initBanner", key[0], (int) bannerPos, (int) BannerWidth.fill);
             }
 
             if (key.Length > 1 && key[1] != null)
