@@ -13,7 +13,7 @@ namespace BelviNia.EvviTec.TJMiniAd
     {
         static TJAnalysis instance;
         const string Url = "http://log.reyun.com/receive/rest/";
-        const string TJEvenUrl = "http://console.promo.example:8089/api/promo/event";
+        const string TJEventUrl = "http://console.promo.example:8089/api/promo/event";
         static string reyunKey = "YOUR_REYUN_APP_KEY";
         static string gameKey;
 
@@ -25,9 +25,9 @@ namespace BelviNia.EvviTec.TJMiniAd
                 // missing and builds a new one.
                 if (!instance)
                 {
-                    var gameObject = new GameObject(typeof(TJAnalysis).Name);
-                    instance = gameObject.AddComponent<TJAnalysis>();
-                    DontDestroyOnLoad(gameObject);
+                    var go = new GameObject(typeof(TJAnalysis).Name);
+                    instance = go.AddComponent<TJAnalysis>();
+                    DontDestroyOnLoad(go);
                 }
 
                 return instance;
@@ -67,7 +67,7 @@ namespace BelviNia.EvviTec.TJMiniAd
         }
         static IEnumerator TJRequest(string data)
         {
-            WWW www = new WWW(TJEvenUrl, System.Text.Encoding.UTF8.GetBytes(data));
+            WWW www = new WWW(TJEventUrl, System.Text.Encoding.UTF8.GetBytes(data));
 
             yield return www;
             if (string.IsNullOrEmpty(www.error))

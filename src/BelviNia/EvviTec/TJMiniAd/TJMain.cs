@@ -38,8 +38,7 @@ namespace BelviNia.EvviTec.TJMiniAd{
 			get{
 				if(texture2DList.Count > 0){
 					Texture2D texture = texture2D;
-					Sprite temp = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f));
-					return temp;
+					return Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f));
 				}
 				return null;
 			}
@@ -61,7 +60,7 @@ namespace BelviNia.EvviTec.TJMiniAd{
 		const string UNLOGIN = "需要先登录才能进行其它操作";
 		bool hasLogin = false;
 		
-		const string failIconDefultValue = "[\n{\n\"id\": 17,\n\"title\": \"推啊互动广告\",\n\"enable\": \"on\",\n\"appTitle\": \"推啊互动广告\",\n\"appDescription\": \"推啊互动广告\",\n\"appCtatext\": \"推啊互动广告\",\n\"clickUrl\": \"https://engine.ad-engine.example/index/activity?appKey=YOUR_APP_KEY&adslotId=5548\",\n\"iconPicUrl\": \"http://image.promo-server.example/0e32a5d64dae4ce39d7b2e62cabc7fcf.png\",\n\"portraitPicUrl\": \"\",\n\"landscapePicUrl\": \"\",\n\"videoUrl\": \"\",\n\"urlType\": \"h5\",\n\"packages\": \"\"\n}\n]";
+		const string failIconDefaultValue = "[\n{\n\"id\": 17,\n\"title\": \"推啊互动广告\",\n\"enable\": \"on\",\n\"appTitle\": \"推啊互动广告\",\n\"appDescription\": \"推啊互动广告\",\n\"appCtatext\": \"推啊互动广告\",\n\"clickUrl\": \"https://engine.ad-engine.example/index/activity?appKey=YOUR_APP_KEY&adslotId=5548\",\n\"iconPicUrl\": \"http://image.promo-server.example/0e32a5d64dae4ce39d7b2e62cabc7fcf.png\",\n\"portraitPicUrl\": \"\",\n\"landscapePicUrl\": \"\",\n\"videoUrl\": \"\",\n\"urlType\": \"h5\",\n\"packages\": \"\"\n}\n]";
 		
 		//------------------name-------------------
 		string gameKey = string.Empty;
@@ -120,9 +119,9 @@ namespace BelviNia.EvviTec.TJMiniAd{
 		public static TJMain Instance{
 			get{
 				if(instance == null){
-					GameObject obj = new GameObject(typeof(TJMain).Name);
-					instance = obj.AddComponent<TJMain>();
-					DontDestroyOnLoad(obj);
+					GameObject go = new GameObject(typeof(TJMain).Name);
+					instance = go.AddComponent<TJMain>();
+					DontDestroyOnLoad(go);
 				}
 				return instance;
 			}
@@ -220,8 +219,7 @@ namespace BelviNia.EvviTec.TJMiniAd{
 			TJLog(SELFINFO);
 			if(hasLogin){
 				if(adtype == ADTYPE.icon){
-					AnalysisEvent events = AnalysisEvent.请求图标数据;
-					TJAnalysis.Event(events.ToString());
+					TJAnalysis.Event(AnalysisEvent.请求图标数据.ToString());
 					SendReq(string.Format(iconURL, SystemInfo.deviceUniqueIdentifier), adtype, AnalysisData);
 				}else if(adtype == ADTYPE.insert){
 					TJAnalysis.Event(AnalysisEvent.请求插屏数据.ToString());
@@ -435,8 +433,8 @@ namespace BelviNia.EvviTec.TJMiniAd{
 					TJLog("请求失败: " + www.error);
 					
 					if(adtype == ADTYPE.icon){
-						TJLog("重新赋值: " + failIconDefultValue);
-						act(failIconDefultValue, adtype);
+						TJLog("重新赋值: " + failIconDefaultValue);
+						act(failIconDefaultValue, adtype);
 					}
 				}
 			}
