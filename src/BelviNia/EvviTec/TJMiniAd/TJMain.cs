@@ -441,12 +441,12 @@ namespace BelviNia.EvviTec.TJMiniAd{
 		}
 
 		void AnalysisData(string data, ADTYPE adtype){
-			List<Dictionary<string, object>> dataDic = new List<Dictionary<string, object>>();
+			List<Dictionary<string, object>> dataDicList = new List<Dictionary<string, object>>();
 			try{
 				List<object> listObj = TJJson.Deserialize(data) as List<object>;
 				for(int i = 0; i < listObj.Count; i++){
 					Dictionary<string, object> dic = listObj[i] as Dictionary<string, object>;
-					dataDic.Add(dic);
+					dataDicList.Add(dic);
 				}
 			}catch(Exception e){
 				TJAnalysis.Event(AnalysisEvent.解析数据失败.ToString() + ": " + e.Message);
@@ -454,44 +454,44 @@ namespace BelviNia.EvviTec.TJMiniAd{
 				return;
 			}
 			
-			TJLog("解析成功:" + dataDic.Count);
+			TJLog("解析成功:" + dataDicList.Count);
 			if(adtype == ADTYPE.icon){
 				iconDataList.Clear();
 			}else if(adtype == ADTYPE.insert){
 				insertDataList.Clear();
 			}
-			for(int i = 0; i < dataDic.Count; i++){
-				TJDataItem temp = new TJDataItem();
+			for(int i = 0; i < dataDicList.Count; i++){
+				TJDataItem item = new TJDataItem();
 				try{
-					temp.id = dataDic[i]["id"].ToString();
-					temp.title = dataDic[i]["title"].ToString();
-					temp.enable = dataDic[i]["enable"].ToString().Equals("on");
+					item.id = dataDicList[i]["id"].ToString();
+					item.title = dataDicList[i]["title"].ToString();
+					item.enable = dataDicList[i]["enable"].ToString().Equals("on");
 					
-					temp.appTitle = dataDic[i]["appTitle"].ToString();
-					temp.appDescription = dataDic[i]["appDescription"].ToString();
-					temp.appCtatext = dataDic[i]["appCtatext"].ToString();
-					temp.clickUrl = dataDic[i]["clickUrl"].ToString();
+					item.appTitle = dataDicList[i]["appTitle"].ToString();
+					item.appDescription = dataDicList[i]["appDescription"].ToString();
+					item.appCtatext = dataDicList[i]["appCtatext"].ToString();
+					item.clickUrl = dataDicList[i]["clickUrl"].ToString();
 					
 					
-					temp.iconUrl = dataDic[i]["iconPicUrl"].ToString();
-					temp.insertUrl_portrait = dataDic[i]["portraitPicUrl"].ToString();
-					temp.insertUrl_landscape = dataDic[i]["landscapePicUrl"].ToString();
-					temp.videoUrl = dataDic[i]["videoUrl"].ToString();
-					temp.packages = dataDic[i]["packages"].ToString();
+					item.iconUrl = dataDicList[i]["iconPicUrl"].ToString();
+					item.insertUrl_portrait = dataDicList[i]["portraitPicUrl"].ToString();
+					item.insertUrl_landscape = dataDicList[i]["landscapePicUrl"].ToString();
+					item.videoUrl = dataDicList[i]["videoUrl"].ToString();
+					item.packages = dataDicList[i]["packages"].ToString();
 					
-					temp.urlType = (URLTYPE)Enum.Parse(typeof(URLTYPE), dataDic[i]["urlType"].ToString());
+					item.urlType = (URLTYPE)Enum.Parse(typeof(URLTYPE), dataDicList[i]["urlType"].ToString());
 				}catch(Exception e){
 					TJAnalysis.Event(AnalysisEvent.解析数据失败.ToString() + ": " + e.Message);
 					TJLog("解析失败");
 					continue;
 				}
 				
-				AddPackages(temp.id, temp.title, temp.packages);
+				AddPackages(item.id, item.title, item.packages);
 				
 				if(adtype == ADTYPE.icon){
-					iconDataList.Add(temp);
+					iconDataList.Add(item);
 				}else if(adtype == ADTYPE.insert){
-					insertDataList.Add(temp);
+					insertDataList.Add(item);
 				}
 			}
 			
