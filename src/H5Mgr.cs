@@ -17,10 +17,10 @@ public class H5Mgr : MonoBehaviour
             // component.
             if (instance == null)
             {
-                GameObject obj = (GameObject)GameObject.Instantiate(Resources.Load<GameObject>("Canvas(H5)"));
-                instance = obj.GetComponent<H5Mgr>();
+                GameObject go = GameObject.Instantiate(Resources.Load<GameObject>("Canvas(H5)"));
+                instance = go.GetComponent<H5Mgr>();
 
-                DontDestroyOnLoad(obj);
+                DontDestroyOnLoad(go);
             }
             return instance;
         }
