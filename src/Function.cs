@@ -209,17 +209,17 @@ public class Function
     {
         //文件流信息
         StreamWriter sw;
-        FileInfo t = new FileInfo(path + "//" + name);
+        FileInfo fi = new FileInfo(path + "//" + name);
         // An existing file gets the line appended, and a missing one is created.
-        if (!t.Exists)
+        if (!fi.Exists)
         {
             //如果此文件不存在则创建
-            sw = t.CreateText();
+            sw = fi.CreateText();
         }
         else
         {
             //如果此文件存在则打开
-            sw = t.AppendText();
+            sw = fi.AppendText();
         }
         //以行的形式写入信息
         sw.WriteLine(info);
