@@ -38,8 +38,7 @@ namespace BelviNia.EvviTec.TJMiniAd{
 			get{
 				if(texture2DList.Count > 0){
 					Texture2D texture = texture2D;
-					Sprite temp = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f));
-					return temp;
+					return Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f));
 				}
 				return null;
 			}
@@ -61,7 +60,7 @@ namespace BelviNia.EvviTec.TJMiniAd{
 		const string UNLOGIN = "需要先登录才能进行其它操作";
 		bool hasLogin = false;
 		
-		const string failIconDefultValue = "[\n{\n\"id\": 17,\n\"title\": \"推啊互动广告\",\n\"enable\": \"on\",\n\"appTitle\": \"推啊互动广告\",\n\"appDescription\": \"推啊互动广告\",\n\"appCtatext\": \"推啊互动广告\",\n\"clickUrl\": \"https://engine.ad-engine.example/index/activity?appKey=YOUR_APP_KEY&adslotId=5548\",\n\"iconPicUrl\": \"http://image.promo-server.example/0e32a5d64dae4ce39d7b2e62cabc7fcf.png\",\n\"portraitPicUrl\": \"\",\n\"landscapePicUrl\": \"\",\n\"videoUrl\": \"\",\n\"urlType\": \"h5\",\n\"packages\": \"\"\n}\n]";
+		const string failIconDefaultValue = "[\n{\n\"id\": 17,\n\"title\": \"推啊互动广告\",\n\"enable\": \"on\",\n\"appTitle\": \"推啊互动广告\",\n\"appDescription\": \"推啊互动广告\",\n\"appCtatext\": \"推啊互动广告\",\n\"clickUrl\": \"https://engine.ad-engine.example/index/activity?appKey=YOUR_APP_KEY&adslotId=5548\",\n\"iconPicUrl\": \"http://image.promo-server.example/0e32a5d64dae4ce39d7b2e62cabc7fcf.png\",\n\"portraitPicUrl\": \"\",\n\"landscapePicUrl\": \"\",\n\"videoUrl\": \"\",\n\"urlType\": \"h5\",\n\"packages\": \"\"\n}\n]";
 		
 		//------------------name-------------------
 		string gameKey = string.Empty;
@@ -120,9 +119,9 @@ namespace BelviNia.EvviTec.TJMiniAd{
 		public static TJMain Instance{
 			get{
 				if(instance == null){
-					GameObject obj = new GameObject(typeof(TJMain).Name);
-					instance = obj.AddComponent<TJMain>();
-					DontDestroyOnLoad(obj);
+					GameObject go = new GameObject(typeof(TJMain).Name);
+					instance = go.AddComponent<TJMain>();
+					DontDestroyOnLoad(go);
 				}
 				return instance;
 			}
@@ -220,8 +219,7 @@ namespace BelviNia.EvviTec.TJMiniAd{
 			TJLog(SELFINFO);
 			if(hasLogin){
 				if(adtype == ADTYPE.icon){
-					AnalysisEvent events = AnalysisEvent.请求图标数据;
-					TJAnalysis.Event(events.ToString());
+					TJAnalysis.Event(AnalysisEvent.请求图标数据.ToString());
 					SendReq(string.Format(iconURL, SystemInfo.deviceUniqueIdentifier), adtype, AnalysisData);
 				}else if(adtype == ADTYPE.insert){
 					TJAnalysis.Event(AnalysisEvent.请求插屏数据.ToString());
@@ -435,20 +433,20 @@ namespace BelviNia.EvviTec.TJMiniAd{
 					TJLog("请求失败: " + www.error);
 					
 					if(adtype == ADTYPE.icon){
-						TJLog("重新赋值: " + failIconDefultValue);
-						act(failIconDefultValue, adtype);
+						TJLog("重新赋值: " + failIconDefaultValue);
+						act(failIconDefaultValue, adtype);
 					}
 				}
 			}
 		}
 
 		void AnalysisData(string data, ADTYPE adtype){
-			List<Dictionary<string, object>> dataDic = new List<Dictionary<string, object>>();
+			List<Dictionary<string, object>> dataDicList = new List<Dictionary<string, object>>();
 			try{
 				List<object> listObj = TJJson.Deserialize(data) as List<object>;
 				for(int i = 0; i < listObj.Count; i++){
 					Dictionary<string, object> dic = listObj[i] as Dictionary<string, object>;
-					dataDic.Add(dic);
+					dataDicList.Add(dic);
 				}
 			}catch(Exception e){
 				TJAnalysis.Event(AnalysisEvent.解析数据失败.ToString() + ": " + e.Message);
@@ -456,44 +454,44 @@ namespace BelviNia.EvviTec.TJMiniAd{
 				return;
 			}
 			
-			TJLog("解析成功:" + dataDic.Count);
+			TJLog("解析成功:" + dataDicList.Count);
 			if(adtype == ADTYPE.icon){
 				iconDataList.Clear();
 			}else if(adtype == ADTYPE.insert){
 				insertDataList.Clear();
 			}
-			for(int i = 0; i < dataDic.Count; i++){
-				TJDataItem temp = new TJDataItem();
+			for(int i = 0; i < dataDicList.Count; i++){
+				TJDataItem item = new TJDataItem();
 				try{
-					temp.id = dataDic[i]["id"].ToString();
-					temp.title = dataDic[i]["title"].ToString();
-					temp.enable = dataDic[i]["enable"].ToString().Equals("on");
+					item.id = dataDicList[i]["id"].ToString();
+					item.title = dataDicList[i]["title"].ToString();
+					item.enable = dataDicList[i]["enable"].ToString().Equals("on");
 					
-					temp.appTitle = dataDic[i]["appTitle"].ToString();
-					temp.appDescription = dataDic[i]["appDescription"].ToString();
-					temp.appCtatext = dataDic[i]["appCtatext"].ToString();
-					temp.clickUrl = dataDic[i]["clickUrl"].ToString();
+					item.appTitle = dataDicList[i]["appTitle"].ToString();
+					item.appDescription = dataDicList[i]["appDescription"].ToString();
+					item.appCtatext = dataDicList[i]["appCtatext"].ToString();
+					item.clickUrl = dataDicList[i]["clickUrl"].ToString();
 					
 					
-					temp.iconUrl = dataDic[i]["iconPicUrl"].ToString();
-					temp.insertUrl_portrait = dataDic[i]["portraitPicUrl"].ToString();
-					temp.insertUrl_landscape = dataDic[i]["landscapePicUrl"].ToString();
-					temp.videoUrl = dataDic[i]["videoUrl"].ToString();
-					temp.packages = dataDic[i]["packages"].ToString();
+					item.iconUrl = dataDicList[i]["iconPicUrl"].ToString();
+					item.insertUrl_portrait = dataDicList[i]["portraitPicUrl"].ToString();
+					item.insertUrl_landscape = dataDicList[i]["landscapePicUrl"].ToString();
+					item.videoUrl = dataDicList[i]["videoUrl"].ToString();
+					item.packages = dataDicList[i]["packages"].ToString();
 					
-					temp.urlType = (URLTYPE)Enum.Parse(typeof(URLTYPE), dataDic[i]["urlType"].ToString());
+					item.urlType = (URLTYPE)Enum.Parse(typeof(URLTYPE), dataDicList[i]["urlType"].ToString());
 				}catch(Exception e){
 					TJAnalysis.Event(AnalysisEvent.解析数据失败.ToString() + ": " + e.Message);
 					TJLog("解析失败");
 					continue;
 				}
 				
-				AddPackages(temp.id, temp.title, temp.packages);
+				AddPackages(item.id, item.title, item.packages);
 				
 				if(adtype == ADTYPE.icon){
-					iconDataList.Add(temp);
+					iconDataList.Add(item);
 				}else if(adtype == ADTYPE.insert){
-					insertDataList.Add(temp);
+					insertDataList.Add(item);
 				}
 			}
 			
