@@ -63,9 +63,9 @@ public class NiuDanManager : MonoBehaviour
             else
             {
                 StopEggButtonAni();
-                // Ticks are 100 ns, so 3600 * 10^7 ticks is one hour; the long casts keep the
-                // product from overflowing int.
-                PlayerPrefs.SetString(cdTargetTimeKey, (System.DateTime.Now.Ticks + (long)playCDTime * (long)10000000).ToString());
+                // 3600 seconds of ticks is one hour; TicksPerSecond is a long, so the product does
+                // not overflow int.
+                PlayerPrefs.SetString(cdTargetTimeKey, (System.DateTime.Now.Ticks + playCDTime * System.TimeSpan.TicksPerSecond).ToString());
                 // Started by name, because StopCoroutine with a string only stops coroutines that
                 // were started with a string.
                 StopCoroutine("CheckTimer");
@@ -216,8 +216,8 @@ public class NiuDanManager : MonoBehaviour
         }
         eggButton.enabled = true;
         // Shows plays left, e.g. 3 used gives 2/5.
-        var playCount = playCountInOneDayMax - playCountInOneDay;
-        playTimerText.text = playCount + "/" + playCountInOneDayMax;
+        var playsLeft = playCountInOneDayMax - playCountInOneDay;
+        playTimerText.text = playsLeft + "/" + playCountInOneDayMax;
         PlayEggButtonAni();
         yield return 1;
     }
@@ -264,20 +264,20 @@ public class NiuDanManager : MonoBehaviour
 
     private void CheckLuckyDraw()
     {
-        int t = PrefData.GetLuckdrawSkin();
+        int skinIndex = PrefData.GetLuckdrawSkin();
         // Integer Random.Range excludes the maximum, so the +1 gives 5 to 20 inclusive.
         int coin = UnityEngine.Random.Range(getCoinMin, getCoinMax + 1);
         bool redeemFlag = PlayerPrefs.GetInt(getSkinKey, 0) == 1;
         int getCoinTimes = PlayerPrefs.GetInt(getCoinTimesKey, 0);
-        // At most one skin per day, and only while t is not negative (a skin is left). Then a skin
+        // At most one skin per day, and only while skinIndex is not negative (a skin is left). Then a skin
         // comes on a 10% roll or after five coin results in a row, when the sixth draw sees
         // getCoinTimes at 5. Only a skin result resets that counter; CheckDate does not.
-        if (!redeemFlag && t >= 0 && (UnityEngine.Random.Range(0f, 1f) <= 0.1f || getCoinTimes >= 5))
+        if (!redeemFlag && skinIndex >= 0 && (UnityEngine.Random.Range(0f, 1f) <= 0.1f || getCoinTimes >= 5))
         {
             PlayerPrefs.SetInt(getSkinKey, 1);
             PlayerPrefs.SetInt(getCoinTimesKey, 0);
             //获得皮肤动画
-            StartCoroutine(PlayLuckyDrawAni(1, t));
+            StartCoroutine(PlayLuckyDrawAni(1, skinIndex));
         }
         else
         {
@@ -287,7 +287,7 @@ public class NiuDanManager : MonoBehaviour
         }
     }
 
-    IEnumerator PlayLuckyDrawAni(int type, int num)
+    IEnumerator PlayLuckyDrawAni(int type, int reward)
     {
         Debug.Log("开始播放动画");
         // The lever swings to 230 degrees here and to 310 at the end, each over 0.1 s.
@@ -333,20 +333,20 @@ public class NiuDanManager : MonoBehaviour
         {
             getRewardPanel.Find("Coin").gameObject.SetActive(true);
             getRewardPanel.Find("Snake").gameObject.SetActive(false);
-            getRewardPanel.Find("Coin/NumText").GetComponent<Text>().text = "x" + num;
-            PrefData.AddCoins(num);
+            getRewardPanel.Find("Coin/NumText").GetComponent<Text>().text = "x" + reward;
+            PrefData.AddCoins(reward);
             TJSDKBase.Instance.AnalyzeEvent("7");
         }
         else if (type == 1)
         {
             getRewardPanel.Find("Coin").gameObject.SetActive(false);
             getRewardPanel.Find("Snake").gameObject.SetActive(true);
-            // num must be a skinIndex present in SkinConfig; a miss returns -1 and the Infos
+            // reward must be a skinIndex present in SkinConfig; a miss returns -1 and the Infos
             // lookups below throw.
-            int index = SkinConfig.Instance.Infos.FindIndex(s => s.skinIndex == num);
+            int index = SkinConfig.Instance.Infos.FindIndex(s => s.skinIndex == reward);
             // The skin is granted and equipped before the skin views are refreshed with its data.
-            PrefData.BoughtSkin(num);
-            PrefData.UpdateCurrentSkin(num);
+            PrefData.BoughtSkin(reward);
+            PrefData.UpdateCurrentSkin(reward);
             BallSnake.Instance.UpdataSkin();
             UISceneManager.Instance.CoinPriceMin();
             transform.parent.Find("SkinItem").GetComponent<Skin>().Init(SkinConfig.Instance.Infos[index].skinIndex, SkinConfig.Instance.Infos[index].skinPrice,
