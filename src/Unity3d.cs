@@ -123,7 +123,7 @@ public class NiuDanSkin : MonoBehaviour
                     Body[1].sprite = Resources.Load<Sprite>("Skin/Sprite/" + SkinIndex + "/0");
                     Body[2].sprite = Body[3].sprite = Body[4].sprite = Resources.Load<Sprite>("Skin/Sprite/" + SkinIndex + "/1");
 
-                    Vector2 delta = new Vector2((float)NormalHeadDelta[0].y / (float)Body[0].sprite.rect.height * (float)Body[0].sprite.rect.width, (float)NormalHeadDelta[0].y);
+                    Vector2 delta = new Vector2(NormalHeadDelta[0].y / Body[0].sprite.rect.height * Body[0].sprite.rect.width, NormalHeadDelta[0].y);
 
                     UpdateElement(Body[0], BigHeadDelta[0], HBdyPosition[0]);
                 }
@@ -133,7 +133,7 @@ public class NiuDanSkin : MonoBehaviour
                 {
                     // Keeps the sprite's aspect ratio at the shared body height. A 30x20 sprite
                     // with height 60 becomes 90 wide.
-                    Vector2 delta = new Vector2((float)NormalHeadDelta[1].y / (float)Body[i].sprite.rect.height * (float)Body[i].sprite.rect.width, (float)NormalHeadDelta[1].y);
+                    Vector2 delta = new Vector2(NormalHeadDelta[1].y / Body[i].sprite.rect.height * Body[i].sprite.rect.width, NormalHeadDelta[1].y);
 
                     UpdateElement(Body[i], delta, HBdyPosition[i]);
                 }
@@ -412,8 +412,7 @@ public class PrefData : MonoBehaviour
         }
 
         {
-            System.DateTime datetime = System.DateTime.Now;
-            int day = datetime.Day;
+            int day = System.DateTime.Now.Day;
 
             {
                 // Only the day of the month is compared. Saved "5" with today being the 6th resets
