@@ -66,35 +66,34 @@ public class ShopItems : MonoBehaviour
 
 		// Seeds with the first locked price, then keeps the lowest; with no locked skin the stored
 		// minimum stays 0.
-		int tmpPrice = 0;
+		int minPrice = 0;
 		for (int i = 0; i < skins.Length; i++)
 		{
 			if (skins[i].IsLocked)
 			{
-				tmpPrice = skins[i].SkinPrice;
+				minPrice = skins[i].SkinPrice;
                 break;
 			}
 		}
 
 		for (int i = 0; i < skins.Length; i++)
 		{
-            if (skins[i].IsLocked && skins[i].SkinPrice <= tmpPrice)
+            if (skins[i].IsLocked && skins[i].SkinPrice <= minPrice)
 			{
-				tmpPrice = skins[i].SkinPrice;
+				minPrice = skins[i].SkinPrice;
 			}
 		}
 
-		PrefData.SetPriceMin(tmpPrice);
+		PrefData.SetPriceMin(minPrice);
 
-		tmpPrice = 0;
+		minPrice = 0;
 
 		isCreate = true;
 		// 滚动条定位到当前使用皮肤所在行
-		int _tmpLocation = SkinConfig.Instance.Infos.FindIndex(s => s.skinIndex == PrefData.GetCurrentSkin());
+		int currentIndex = SkinConfig.Instance.Infos.FindIndex(s => s.skinIndex == PrefData.GetCurrentSkin());
 		// Rounds down to the first item of its row of three, e.g. index 7 gives 6; with 13 skins
 		// the position is 1 - 6/12 = 0.5.
-		int _tmp = _tmpLocation - _tmpLocation % 3;
-		float normalNum = 1f - (float)_tmp / (float)(skins.Length - 1);
-		scroll.verticalNormalizedPosition = normalNum;
+		int rowStart = currentIndex - currentIndex % 3;
+		scroll.verticalNormalizedPosition = 1f - (float)rowStart / (skins.Length - 1);
 	}
 }
