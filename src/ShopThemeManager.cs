@@ -32,7 +32,7 @@ public class ShopThemeManager : MonoBehaviour, IBeginDragHandler, IEndDragHandle
     // 明暗变化比例
     private float colorScale = 0.6f;
 
-    private string str;
+    private string buyEvent;
 
     private void Awake()
     {
@@ -85,74 +85,74 @@ public class ShopThemeManager : MonoBehaviour, IBeginDragHandler, IEndDragHandle
     {
         scroll.OnEndDrag(eventData);
 
-        int a = 0;
+        int pageStep = 0;
         // Drags under 0.03 snap back to the current page; longer ones move at least one page in
         // the drag direction plus any whole pages covered, e.g. 0.3 → 1 + 1 = 2.
         if (Mathf.Abs(scroll.horizontalNormalizedPosition - beginValue) > 0.03f)
         {
-            a = (int)((scroll.horizontalNormalizedPosition - beginValue) / offsetValue);
+            pageStep = (int)((scroll.horizontalNormalizedPosition - beginValue) / offsetValue);
             if (scroll.horizontalNormalizedPosition - beginValue > 0)
             {
-                a += 1;
+                pageStep += 1;
             }
             else
             {
-                a -= 1;
+                pageStep -= 1;
             }
         }
-        ScrollMove(a);
+        ScrollMove(pageStep);
     }
 
-    public void ThemeButtonClick(int gameThme)
+    public void ThemeButtonClick(int gameTheme)
     {
-        // The index matches GameTheme values; only 1-4 log a click event, and others leave str
+        // The index matches GameTheme values; only 1-4 log a click event, and others leave buyEvent
         // empty.
-        switch (gameThme)
+        switch (gameTheme)
         {
             case 1:
                 TJSDKBase.Instance.AnalyzeEvent("SDJM_XJZT_DJ");
-                str = "theme_snow";
+                buyEvent = "theme_snow";
                 break;
             case 2:
                 TJSDKBase.Instance.AnalyzeEvent("SDJM_HSZT_DJ");
-                str = "theme_yellow";
+                buyEvent = "theme_yellow";
                 break;
             case 3:
                 TJSDKBase.Instance.AnalyzeEvent("SDJM_DLSZT_DJ");
-                str = "theme_blue";
+                buyEvent = "theme_blue";
                 break;
             case 4:
                 TJSDKBase.Instance.AnalyzeEvent("SDJM_SLSZT_DJ");
-                str = "theme_Deepblue";
+                buyEvent = "theme_Deepblue";
                 break;
             default:
-                str = string.Empty;
+                buyEvent = string.Empty;
                 break;
         }
 
-        if (!PrefData.IsUnLockedGameTheme((GameTheme)gameThme))
+        if (!PrefData.IsUnLockedGameTheme((GameTheme)gameTheme))
         {
             // Too few coins only plays the shop animation; nothing is bought.
-            if (PrefData.GetGameThemePrice((GameTheme)gameThme) > PrefData.GetCoins())
+            if (PrefData.GetGameThemePrice((GameTheme)gameTheme) > PrefData.GetCoins())
             {
                 ShopView.Instance.ShopImageAni();
             }
             else
             {
                 // Coins are deducted before unlocking and switching the theme in use.
-                PrefData.ReduceCoins(PrefData.GetGameThemePrice((GameTheme)gameThme));
-                PrefData.SetUnLockGameTheme((GameTheme)gameThme);
-                PrefData.SetUseGameTheme((GameTheme)gameThme);
+                PrefData.ReduceCoins(PrefData.GetGameThemePrice((GameTheme)gameTheme));
+                PrefData.SetUnLockGameTheme((GameTheme)gameTheme);
+                PrefData.SetUseGameTheme((GameTheme)gameTheme);
 
-                TJSDKBase.Instance.AnalyzeEvent(str);
+                TJSDKBase.Instance.AnalyzeEvent(buyEvent);
             }
         }
         else
         {
-            PrefData.SetUseGameTheme((GameTheme)gameThme);
+            PrefData.SetUseGameTheme((GameTheme)gameTheme);
         }
         
-        CheckTheme(gameThme);
+        CheckTheme(gameTheme);
     }
 
     public void CheckTheme(int index)
@@ -223,21 +223,21 @@ public class ShopThemeManager : MonoBehaviour, IBeginDragHandler, IEndDragHandle
 
     void CheckBgColor()
     {
-		var tmpValue=0f;
+		var brightness=0f;
         for (int i = 0; i < skinBgImageArr.Length; i++)
         {
             // Pages more than one step from the scroll position get brightness 1 - 0.6 = 0.4;
             // nearer ones scale linearly up to 1.0 at the centre.
             if (Mathf.Abs(scroll.horizontalNormalizedPosition - i * offsetValue) > offsetValue)
             {
-                tmpValue = 1 - colorScale;
+                brightness = 1 - colorScale;
             }
             else
             {
-                tmpValue = 1 - colorScale * Mathf.Abs(scroll.horizontalNormalizedPosition - i * offsetValue) / (offsetValue);
+                brightness = 1 - colorScale * Mathf.Abs(scroll.horizontalNormalizedPosition - i * offsetValue) / (offsetValue);
             }
 
-            skinBgImageArr[i].color = new Color(tmpValue, tmpValue, tmpValue, 1);
+            skinBgImageArr[i].color = new Color(brightness, brightness, brightness, 1);
         }
     }
 }
