@@ -17,7 +17,7 @@ public class PromitView : MonoBehaviour
     public GameObject ToastObj;
     public GameObject HintObj;
 
-    private GameObject dicfeCoin;
+    private GameObject deficitCoin;
     public GameObject dicfeCoin2;
     public Text freeCoin;
 
@@ -28,9 +28,9 @@ public class PromitView : MonoBehaviour
     private void Awake()
     {
         _instance = this;
-        dicfeCoin= this.transform.Find("deficeCoin").gameObject;
+        deficitCoin= this.transform.Find("deficeCoin").gameObject;
         dicfeCoin2 = this.transform.Find("deficeCoin2").gameObject;
-        dicfeCoin.gameObject.SetActive(false);
+        deficitCoin.gameObject.SetActive(false);
         dicfeCoin2.gameObject.SetActive(false);
     }
 
@@ -55,7 +55,7 @@ public class PromitView : MonoBehaviour
         NoBtnText.text = noText;
         ToastObj.gameObject.SetActive(false);
         HintObj.gameObject.SetActive(true);
-        dicfeCoin.SetActive(false);
+        deficitCoin.SetActive(false);
         dicfeCoin2.SetActive(false);
     }
 
@@ -69,7 +69,7 @@ public class PromitView : MonoBehaviour
         ToastText.text = msg;
         HintObj.gameObject.SetActive(false);
         ToastObj.gameObject.SetActive(true);
-        dicfeCoin.SetActive(false);
+        deficitCoin.SetActive(false);
         dicfeCoin2.SetActive(false);
     }
     /// <summary>
@@ -99,7 +99,7 @@ public class PromitView : MonoBehaviour
     public void ShowDeficCoin()
     {
         this.gameObject.SetActive(true);
-        dicfeCoin.SetActive(true);
+        deficitCoin.SetActive(true);
         HintObj.gameObject.SetActive(false);
         ToastObj.gameObject.SetActive(false);
         dicfeCoin2.gameObject.SetActive(false);
@@ -111,7 +111,7 @@ public class PromitView : MonoBehaviour
         dicfeCoin2.gameObject.SetActive(true);
         HintObj.gameObject.SetActive(false);
         ToastObj.gameObject.SetActive(false);
-        dicfeCoin.SetActive(false);
+        deficitCoin.SetActive(false);
         isShow = true;
         freeCoin.text= "免费金币"+PrefData.ADTimes+"/5";
     }
@@ -119,7 +119,7 @@ public class PromitView : MonoBehaviour
     public void OnCloseClick()
     {
         this.gameObject.SetActive(false);
-        dicfeCoin.SetActive(false);
+        deficitCoin.SetActive(false);
     }
 
     public void OnCloseClick2()
@@ -135,7 +135,7 @@ public class PromitView : MonoBehaviour
         HintObj.gameObject.SetActive(false);
         ToastObj.gameObject.SetActive(false);
         dicfeCoin2.gameObject.SetActive(false);
-        dicfeCoin.SetActive(false);
+        deficitCoin.SetActive(false);
         UISceneManager.Instance.OnBuyCoinView();
     }
    

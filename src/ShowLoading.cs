@@ -8,7 +8,7 @@ public class ShowLoading : MonoBehaviour
     public GameObject loadingObj;
 	public Transform ani;
 
-	float lostTime;
+	float elapsedTime;
 	const float loadingSpeed=20;
 
 	private void Awake()
@@ -37,10 +37,10 @@ public class ShowLoading : MonoBehaviour
 
 	private void FixedUpdate()
 	{
-		lostTime += Time.fixedDeltaTime;
+		elapsedTime += Time.fixedDeltaTime;
 		// Turns in 30° steps, 12 per turn, advancing one step every 0.05 s at speed 20; the 0.6 s
-		// wrap keeps lostTime small.
-		ani.transform.rotation = Quaternion.Euler(0, 0, -((int)(lostTime*loadingSpeed)%12)*30);
-        lostTime %= 0.6f;
+		// wrap keeps elapsedTime small.
+		ani.transform.rotation = Quaternion.Euler(0, 0, -((int)(elapsedTime*loadingSpeed)%12)*30);
+        elapsedTime %= 0.6f;
 	}
 }
