@@ -42,9 +42,8 @@ public class SkinConfig
         // next line throws.
         TextAsset textAsset = (TextAsset)Resources.Load("Skin/SkinInfo");
         doc.LoadXml(textAsset.text);
-        XmlElement documentElement = doc.DocumentElement;
 
-        XmlNodeList nodeList = documentElement.SelectNodes("/SkinInfo/Skins");//指定从哪一个子节点加载，这个类似于sql语句
+        XmlNodeList nodeList = doc.DocumentElement.SelectNodes("/SkinInfo/Skins");//指定从哪一个子节点加载，这个类似于sql语句
         // Only the first Skins element is read; the break below ends the outer loop after it.
         foreach (XmlElement element in nodeList)
         {
@@ -61,8 +60,7 @@ public class SkinConfig
                 SkinKind skinKind = (SkinKind)System.Enum.Parse(typeof(SkinKind), skin.GetAttribute("SkinKind"));
                 SkinType skinType = (SkinType)System.Enum.Parse(typeof(SkinType), skin.GetAttribute("SkinType"));
                 int count = int.Parse(skin.GetAttribute("BodyElementCount"));
-                SkinInfo skinInfo = new SkinInfo(skinIndex, skinPrice, skinDes, skinGetWay, skinKind, count, skinType);
-                Infos.Add(skinInfo);
+                Infos.Add(new SkinInfo(skinIndex, skinPrice, skinDes, skinGetWay, skinKind, count, skinType));
             }
             break;
         }

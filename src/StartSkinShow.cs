@@ -12,10 +12,10 @@ public class StartSkinShow : MonoBehaviour
         skin = GetComponent<Skin>();
 
         //按玩家保存的当前皮肤查找皮肤信息来配置开始画面的皮肤
-        int info = SkinConfig.Instance.Infos.FindIndex((SkinInfo s) => {
+        int index = SkinConfig.Instance.Infos.FindIndex((SkinInfo s) => {
             return s.skinIndex == PrefData.GetCurrentSkin();
         });
-        SkinInfo item = SkinConfig.Instance.Infos[info];
+        SkinInfo item = SkinConfig.Instance.Infos[index];
         skin.Init(item.skinIndex, item.skinPrice, item.skinDes, item.skinGetWay, item.skinKind, item.bodyElementCount, item.skinType);
 
 
