@@ -82,12 +82,12 @@ namespace SnakeBalls
 		/// <summary>
 		/// Both flags are set before StartChallenge restarts the game.
 		/// </summary>
-		public void StartCustomChallenge(int challengeSkinSelector)
+		public void StartCustomChallenge(int challengeIndex)
 		{
             customChallengeInProgress = true;
 
             ChallengeManager.CustomChallengeModel = true;
-            this.StartChallenge(challengeSkinSelector);
+            this.StartChallenge(challengeIndex);
 		}
         #endregion
         #region Custom Methods
@@ -191,8 +191,7 @@ namespace SnakeBalls
             ChallengeManager.customChallengeInProgress = false;
             UISceneManager.Instance.SwitchScene(UISceneManager.SceneName.ChanllengeView, true);
 
-            ChallengePopUp popupManager = ChallengePopUpManager.Instance.popUp;
-            popupManager.Open(ChallengeManager.curChallengeIndex);
+            ChallengePopUpManager.Instance.popUp.Open(ChallengeManager.curChallengeIndex);
             GameFramework.Game.Instance.CallManualLoadGameEnd(); //调用结束游戏 LoadGameEnd
         }
 
@@ -210,8 +209,7 @@ namespace SnakeBalls
             GameFramework.Game.Instance.GameOver();
             UISceneManager.Instance.SwitchScene(UISceneManager.SceneName.ChanllengeView, true);
 
-            ChallengePopUp popupManager = ChallengePopUpManager.Instance.popUp;
-            popupManager.Open(ChallengeManager.curChallengeIndex);
+            ChallengePopUpManager.Instance.popUp.Open(ChallengeManager.curChallengeIndex);
             global::GameFramework.Game.Instance.CallManualLoadGameEnd(); //调用结束游戏 LoadGameEnd
         }
 
@@ -279,10 +277,10 @@ namespace SnakeBalls
         /// EndChallenge runs first, so onChallengeEnd listeners see the old index before it changes
         /// and the game restarts.
         /// </summary>
-        private void StartChallenge(int challengeSkinSelector)
+        private void StartChallenge(int challengeIndex)
         {
             this.EndChallenge();
-            ChallengeManager.curChallengeIndex = challengeSkinSelector;
+            ChallengeManager.curChallengeIndex = challengeIndex;
             this.spawner.enabled = true;
 
             GameFramework.Game.Instance.Restart();
