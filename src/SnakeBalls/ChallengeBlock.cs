@@ -64,8 +64,7 @@ namespace SnakeBalls
             // The text is one-based, but the color is looked up with the zero-based value.
             this.valueTextComponent.text = (this.value + 1).ToString();
 
-            Color newColor = BlockColorManager.Instance.GetBlockColor(this.value);
-            this.colorImage.color = newColor;
+            this.colorImage.color = BlockColorManager.Instance.GetBlockColor(this.value);
         }
 
         #endregion

@@ -22,8 +22,7 @@ namespace SnakeBalls
             transform.DOScale(0.95f, 0.1f);
 
             // The event id is the zero-based value as text, for example "0" for the first tile.
-            string event_id = GetComponent<ChallengeBlock>().Value.ToString();
-            TJSDKBase.Instance.AnalyzeEvent(event_id);
+            TJSDKBase.Instance.AnalyzeEvent(GetComponent<ChallengeBlock>().Value.ToString());
 
         }
     }

@@ -8,7 +8,7 @@ namespace SnakeBalls
     {
         public ChallengeBlock challengeBlockItem;
         public Transform itemParentTrans;
-        private ChallengeBlock temp;
+        private ChallengeBlock lastBlock;
         public ScrollRect scroll;
         // Start is called before the first frame update
         void Start()
@@ -16,13 +16,13 @@ namespace SnakeBalls
             // Fixed 50 blocks; the scroll maths below assumes indices 0 to 49.
             for (int i = 0; i < 50; i++)
             {
-                temp = Instantiate(challengeBlockItem, itemParentTrans);
+                lastBlock = Instantiate(challengeBlockItem, itemParentTrans);
             }
 
-            int refreshCount = 0;
+            int scrollIndex = 0;
             if (ChallengeManager.CustomChallengeModel)
             {
-                refreshCount = ChallengeManager.curChallengeIndex - ChallengeManager.curChallengeIndex % 3;
+                scrollIndex = ChallengeManager.curChallengeIndex - ChallengeManager.curChallengeIndex % 3;
             }
             else
             {
@@ -31,7 +31,7 @@ namespace SnakeBalls
                 {
                     if (ChallengeCompletionSave.GetChallengeCompleted(i))
                     {
-                        refreshCount = i;
+                        scrollIndex = i;
                         break;
                     }
                 }
@@ -39,10 +39,9 @@ namespace SnakeBalls
 
             // Snap to a multiple of 3, then map to a scroll fraction where 1 is the top: index 17
             // gives 15, and 1 - 15/49 ≈ 0.69.
-            refreshCount -= refreshCount % 3;
+            scrollIndex -= scrollIndex % 3;
 
-            float v = (1f - (float)refreshCount / (float)49);
-            scroll.verticalNormalizedPosition = v;
+            scroll.verticalNormalizedPosition = 1f - (float)scrollIndex / 49;
 
         }
     }
