@@ -229,10 +229,10 @@ namespace SnakeBalls
                 }
                 else if (ChallengeManager.curChallengeGoalData.goalType == ChanllengeGoalData.GoalType.GoTheDistance)
                 {
-                    var scoreXInYTime = typeModelGo.AddComponent<SkinItem_ChallengeGoal_GoTheDistance>();
-                    scoreXInYTime.distance = (int)ChallengeManager.curChallengeGoalData.data[0];
-                    progression.goal = scoreXInYTime;
-                    completeChecker.goal = scoreXInYTime;
+                    var goTheDistance = typeModelGo.AddComponent<SkinItem_ChallengeGoal_GoTheDistance>();
+                    goTheDistance.distance = (int)ChallengeManager.curChallengeGoalData.data[0];
+                    progression.goal = goTheDistance;
+                    completeChecker.goal = goTheDistance;
 
 
                     BallSnake.Instance.StartBallCount = 1;
@@ -274,7 +274,7 @@ namespace SnakeBalls
         public void ShowPause()
         {
             Game.Instance.PauseGame();
-            pauseGo.SetActive(Game.Instance.IsPause ? true : false);
+            pauseGo.SetActive(Game.Instance.IsPause);
         }
         public void Back()
         {
