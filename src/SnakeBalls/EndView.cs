@@ -350,7 +350,7 @@ namespace SnakeBalls
             }
 
             // After 15 ad views in the stored count, the watch-ad button stays hidden.
-            if (PrefData.ADTimes >= 15)
+            if (PrefData.ADTimes >= ShopView.watchAdTimes)
             {
                 adWatchGo.SetActive(false);
             }
@@ -474,8 +474,7 @@ namespace SnakeBalls
             if (ChallengeManager.CustomChallengeModel)
             {
                 UISceneManager.Instance.SwitchScene(UISceneManager.SceneName.ChanllengeView, true);
-                ChallengePopUp popUp = ChallengePopUpManager.Instance.popUp;
-                popUp.Open(ChallengeManager.curChallengeIndex);
+                ChallengePopUpManager.Instance.popUp.Open(ChallengeManager.curChallengeIndex);
                 GA.FailLevel("level" + (ChallengeManager.curChallengeIndex + 1));
             }
             else
