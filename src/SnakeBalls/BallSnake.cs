@@ -98,7 +98,7 @@ namespace SnakeBalls
         public bool CanHit(Ball ball)
         {
             // On ne peut être blessé que par la boule principale.
-            return !(ball != mainBall);
+            return ball == mainBall;
         }
 
         // Le serpent a raté une porte ou un bloc.
@@ -286,8 +286,8 @@ namespace SnakeBalls
                 // Squared lengths avoid a square root, so 0.1 is compared as 0.01. Below that
                 // threshold points[0] just slides; at or above it, the old head position is kept
                 // as a new trail point.
-                var firstSegmentLength = (points[0] - points[1]).sqrMagnitude;
-                if (firstSegmentLength >= trailResolution * trailResolution)
+                var firstSegmentSqrLength = (points[0] - points[1]).sqrMagnitude;
+                if (firstSegmentSqrLength >= trailResolution * trailResolution)
                 {
                     // On insère à l'index 1 un point pour clamper les positions excessivement rapprochées de la tête du serpent.
                     points.Insert(1, points[0]);
@@ -383,12 +383,12 @@ namespace SnakeBalls
                                 case ESnakeOrientationMode.FollowTangent: nextBall = (ballIndex <= ballCount - 2) ? balls[ballIndex + 1] : ball; break;
                             }
 
-                            var direction2 = prevBall.transform.position - nextBall.transform.position;
+                            var lookDirection = prevBall.transform.position - nextBall.transform.position;
 
                             // Overlapping balls give a zero direction, and up is used instead.
-                            if (direction2 != Vector3.zero)
+                            if (lookDirection != Vector3.zero)
                             {
-                                up = direction2;
+                                up = lookDirection;
                             }
                             else
                             {
@@ -624,15 +624,14 @@ namespace SnakeBalls
         // Le serpent regagne une position en première place
         private void CreateBall(int ballValue)
         {
-            // This local shadows the mainBall field, which this method never changes.
-            Ball mainBall = BallFactory.Instance.CreateBall();
-            mainBall.Value = ballValue;
-            mainBall.BallSnake = this;
-            mainBall.movementController.Active = false; // On désactive pour l'instant le mouvement tant que la mainBall n'est pas rajoutée en sélectionée.
+            Ball ball = BallFactory.Instance.CreateBall();
+            ball.Value = ballValue;
+            ball.BallSnake = this;
+            ball.movementController.Active = false; // On désactive pour l'instant le mouvement tant que la mainBall n'est pas rajoutée en sélectionée.
 
-            balls.Add(mainBall);
+            balls.Add(ball);
 
-            mainBall.transform.SetAsFirstSibling();
+            ball.transform.SetAsFirstSibling();
         }
 
         private void OnContinue()
