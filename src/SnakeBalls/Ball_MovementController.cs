@@ -197,8 +197,7 @@ namespace SnakeBalls
                 }
 
 
-                // Despite its name, this holds the current vertical velocity, not a position.
-                var currentVerticalSnakePosition =
+                var currentVerticalSnakeVelocity =
                     rigidbodyComponent.velocity.y; // Il s'agit ici que de la velocity actuelle relative à l'axe des ordonnées
                 var nextVertical =
                     BallMovementManager.Instance.VerticalSpeed;
@@ -208,7 +207,7 @@ namespace SnakeBalls
 
 
                 var nextVerticalLerp = Mathf.SmoothDamp(
-                    currentVerticalSnakePosition,
+                    currentVerticalSnakeVelocity,
                     nextVertical,
                     ref currentVerticalSmoothVelocity, BallMovementManager.Instance.VerticalSmoothTime);
 
@@ -229,10 +228,9 @@ namespace SnakeBalls
                 return;
 
             // --- Recalcule de la position du curseur ---
-            var currentPosition = rigidbodyComponent.position;
             // A new touch re-anchors the drag on the head's current x, so the head never jumps
             // when the finger goes down.
-            dragStartHorizontalPosition = currentPosition.x;
+            dragStartHorizontalPosition = rigidbodyComponent.position.x;
             lastCommand_NextHorizontal = Position_Visual.x;
         }
     }
