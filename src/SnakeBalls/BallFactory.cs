@@ -42,11 +42,11 @@ namespace SnakeBalls
         // Methods
         public Ball CreateBall()
         {
-            var instance = CreatePoolInstance();
+            var ball = CreatePoolInstance();
             // BallSnake places the ball itself, so only the parent matters here.
-            instance.transform.SetParent(ballsRoot, false);
+            ball.transform.SetParent(ballsRoot, false);
 
-            return instance;
+            return ball;
         }
     }
 }

@@ -41,11 +41,11 @@ namespace SnakeBalls
         // Methods
         public BallItem CreateBallItem()
         {
-            var instance = CreatePoolInstance();
+            var ballItem = CreatePoolInstance();
             // Passing false keeps the prefab's local layout under ballItemsRoot.
-            instance.transform.SetParent(ballItemsRoot, false);
+            ballItem.transform.SetParent(ballItemsRoot, false);
 
-            return instance;
+            return ballItem;
         }
 
         /// <summary>

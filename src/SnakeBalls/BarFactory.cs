@@ -41,11 +41,11 @@ namespace SnakeBalls
         // Methods
         public Bar CreateBar()
         {
-            var instance = CreatePoolInstance();
+            var bar = CreatePoolInstance();
             // Passing false keeps the prefab's local layout under barsRoot.
-            instance.transform.SetParent(barsRoot, false);
+            bar.transform.SetParent(barsRoot, false);
 
-            return instance;
+            return bar;
         }
     }
 }
