@@ -258,8 +258,7 @@ namespace SnakeBalls
         private void OnValueChange()
         {
             this.valueTextComponent.text = this.value.ToString();
-            Color newColor = BlockColorManager.Instance.GetBlockColor(this.value);
-            this.colorImage.color = newColor;
+            this.colorImage.color = BlockColorManager.Instance.GetBlockColor(this.value);
         }
 
 
