@@ -9,7 +9,7 @@ using Xunit;
 namespace SnakeBalls.Tests
 {
     /// <summary>
-    /// Issue 11: the ad adapters, TJAP and AwakeAds, with the test doing the SDK's part (as examples/ does).
+    /// The ad adapters, TJAP and AwakeAds, with the test doing the SDK's part (as examples/ does).
     /// </summary>
     public class AdsTests : GameTest
     {

@@ -13,7 +13,7 @@ using GoalType = SnakeBalls.ChanllengeGoalData.GoalType;
 namespace SnakeBalls.Tests
 {
     /// <summary>
-    /// Issue 9: the 50 challenge levels, from the start screen's challenge button to success, failure and back.
+    /// The 50 challenge levels, from the start screen's challenge button to success, failure and back.
     /// </summary>
     public class ChallengeTests : GameTest, IDisposable
     {

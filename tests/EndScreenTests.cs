@@ -11,7 +11,7 @@ using Xunit;
 namespace SnakeBalls.Tests
 {
     /// <summary>
-    /// Issue 6: game over, the revive offers and the end screen with its results.
+    /// Game over, the revive offers and the end screen with its results.
     /// </summary>
     public class EndScreenTests : GameTest
     {

@@ -11,7 +11,7 @@ using Xunit;
 namespace SnakeBalls.Tests
 {
     /// <summary>
-    /// Issue 10: the capsule machine (NiuDan), the draggable egg icon, the spinner, the close-banner
+    /// The capsule machine (NiuDan), the draggable egg icon, the spinner, the close-banner
     /// button, the remove-ads button, the back key, the sound switch and the language switch.
     /// </summary>
     public class NiuDanAndControlsTests : GameTest

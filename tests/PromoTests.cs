@@ -19,7 +19,7 @@ using Xunit;
 namespace SnakeBalls.Tests
 {
     /// <summary>
-    /// Issue 12: TJMain, TJAnalysis, the H5 promo panel and Function. The promo and analytics servers are a
+    /// TJMain, TJAnalysis, the H5 promo panel and Function. The promo and analytics servers are a
     /// listener on 127.0.0.1 (SNAKEBALLS_HTTP): it answers the paths given (else 404) and keeps every request
     /// as "METHOD path?query body".
     /// </summary>

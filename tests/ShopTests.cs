@@ -10,7 +10,7 @@ using Xunit;
 
 namespace SnakeBalls.Tests
 {
-    // Issue 8: the shop (skins, coins, themes, purchases) and PromitView.
+    // The shop (skins, coins, themes, purchases) and PromitView.
     public class ShopTests : GameTest
     {
         // Boots on these PlayerPrefs lines, as a tester seeds them.

@@ -11,7 +11,7 @@ using Xunit;
 namespace SnakeBalls.Tests
 {
     /// <summary>
-    /// Issues 5 and 7: a snake-mode run (climb, steer, blocks, ball items, fury, the game view)
+    /// A snake-mode run (climb, steer, blocks, ball items, fury, the game view)
     /// and the colour game behind the second start button.
     /// </summary>
     public class SnakeModeTests : GameTest
@@ -296,7 +296,7 @@ namespace SnakeBalls.Tests
             NoErrors();
         }
 
-        // Issue 7: ball mode
+        // Ball mode
 
         [Fact]
         public void BallButtonIsDeadBelow150AndStartsABallRunFrom150()

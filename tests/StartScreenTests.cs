@@ -11,7 +11,7 @@ using Xunit;
 namespace SnakeBalls.Tests
 {
     /// <summary>
-    /// Issue 4: the game opens on its start screen, built by the start (MainScene).
+    /// The game opens on its start screen, built by the start (MainScene).
     /// </summary>
     public class StartScreenTests : GameTest
     {
