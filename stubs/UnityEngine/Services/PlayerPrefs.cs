@@ -109,15 +109,15 @@ namespace UnityEngine
                 {
                     continue;
                 }
-                int a = line.IndexOf(' ');
-                int b = a < 0 ? -1 : line.IndexOf(' ', a + 1);
-                string type = a < 0 ? "" : (b < 0 ? line.Substring(a + 1) : line.Substring(a + 1, b - a - 1));
+                int keyEnd = line.IndexOf(' ');
+                int typeEnd = keyEnd < 0 ? -1 : line.IndexOf(' ', keyEnd + 1);
+                string type = keyEnd < 0 ? "" : (typeEnd < 0 ? line.Substring(keyEnd + 1) : line.Substring(keyEnd + 1, typeEnd - keyEnd - 1));
                 if (type != "int" && type != "float" && type != "string")
                 {
                     Debug.LogWarning("PlayerPrefs: skipped line \"" + line + "\" in " + path);
                     continue;
                 }
-                entries[Unescape(line.Substring(0, a))] = new Entry { type = type, value = b < 0 ? "" : Unescape(line.Substring(b + 1)) };
+                entries[Unescape(line.Substring(0, keyEnd))] = new Entry { type = type, value = typeEnd < 0 ? "" : Unescape(line.Substring(typeEnd + 1)) };
             }
             return entries;
         }
