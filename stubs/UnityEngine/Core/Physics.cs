@@ -266,8 +266,7 @@ namespace UnityEngine
                     continue;
                 Shape s = new Shape();
                 s.collider = c;
-                Rigidbody body = c.attachedRigidbody;
-                s.body = body == null ? null : body;
+                s.body = c.attachedRigidbody;
                 s.sphere = c is SphereCollider;
                 s.Measure();
                 shapes.Add(s);
