@@ -35,7 +35,7 @@ namespace SnakeBalls
         public BlockFx CreateBlockFx()
         {
             BlockFx blockFx = this.CreatePoolInstance();
-            // With worldPositionStays false, the local transform is kept under blocksRoot. Callers
+            // With worldPositionStays false, the local transform is kept under blockFxsRoot. Callers
             // set the world position afterwards.
             blockFx.transform.SetParent(this.blockFxsRoot, false);
 
